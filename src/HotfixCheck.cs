@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class HotfixCheck
+{
+    /// <summary>
+    /// Serializes a test object to JSON, reads it back, then hands the JSON and the pair 1 and 2 to
+    /// the two callbacks.
+    /// </summary>
+    public static async void TestAction(string s, string s2, Action<int, int> callback2, Action<string> callback)
+    {
+        string json = LitJson.JsonMapper.ToJson(new testclass() { i = 2222 });
+        LitJson.JsonMapper.ToObject<testclass>(json);
+        callback(json.ToString());
+
+        int ji = 1;
+        int finiu = ji + 1;
+        callback2(ji, finiu);
+    }
+
+    public class testclass
+    {
+        public int i = 1;
+    }
+}
