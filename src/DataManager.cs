@@ -8,7 +8,6 @@ using BDFramework.UI;
 using LitJson;
 using UnityEngine;
 using BDFramework;
-using UnityEngine.SceneManagement;
 
 
     public class DataManager : ManagerBase<DataManager, DataAttribute>

@@ -67,7 +67,8 @@ using UnityEngine.Networking;
 
         public IEnumerator IPost(string data)
         {
-            string url = "http://203.0.113.10:7001/bury";
+            // The collection server's address is a setting (EVENT_TRACE_URL); the default is the one here.
+            string url = System.Environment.GetEnvironmentVariable("EVENT_TRACE_URL") ?? "http://203.0.113.10:7001/bury";
             // Raw bytes replace the form body that Post builds.
             byte[] bytes = Encoding.Default.GetBytes(data);
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using BDFramework.UFlux;
 using BDFramework.UI;
-using BDFramework.Core;
 using BDFramework.Mgr;
 using BDFramework.ScreenView;
 using Game;

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using BDFramework.UFlux;
-using BDFramework.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using BDFramework.UI;
-using Debug = BDFramework.Debug;
 using BDFramework.Mgr;
 using BDFramework.ResourceMgr;
 using LitJson;

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using BDFramework.Mgr;
 using DG.Tweening;
 using Game.Data.Local;
-using Game.Data.Server;
 using BDFramework.ResourceMgr;
 using BDFramework.Sql;
 using BDFramework.UI;

@@ -5,7 +5,6 @@ using BDFramework.Mgr;
 using BDFramework.UFlux;
 using BDFramework.ResourceMgr;
 using BDFramework.UI;
-using BDFramework.UI.Config;
 using DG.Tweening;
 
 /// <summary>

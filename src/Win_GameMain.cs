@@ -9,11 +9,8 @@ using BDFramework.Mgr;
 using BDFramework.Sql;
 using DG.Tweening;
 using Game.Data.Local;
-using Game.Data.Static;
 using BDFramework.ResourceMgr;
 using LitJson;
-using Game.Config;
-using Common;
 
 /// <summary>
 /// 主界面

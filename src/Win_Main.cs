@@ -5,7 +5,6 @@ using BDFramework.UI;
 using Game;
 using Game.Data.Local;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 [UI((int) WinEnum.Win_Main, "Windows/Win_Main")]

@@ -3,13 +3,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using BDFramework.UI;
 using BDFramework.UFlux;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Registers this window under Win_Map with the resource path "Windows/Win_Map"; fields tagged
 /// TransformPath are resolved against that prefab's children.
 /// </summary>
-[UI(WinEnum.Win_Map, "Windows/Win_Map")]
+[UI((int)WinEnum.Win_Map, "Windows/Win_Map")]
 public class Win_Map : AWindow
 {
 

@@ -1,0 +1,41 @@
+// Stand-in for the Unity engine: UnityEvent, the listener lists of buttons and toggles.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) => calls.Add(call);
+
+        public void RemoveAllListeners() => calls.Clear();
+
+        internal void Invoke()
+        {
+            foreach (UnityAction call in calls.ToArray())
+            {
+                Simulation.Guard(() => call());
+            }
+        }
+    }
+
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) => calls.Add(call);
+
+        internal void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in calls.ToArray())
+            {
+                Simulation.Guard(() => call(arg0));
+            }
+        }
+    }
+}
