@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
+using System.Threading;
 using BDFramework;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,19 +22,19 @@ static class Play
     public static string Prefs { get; private set; }
 
     /// <summary>A new start; with a PlayerPrefs file from an earlier start it goes on from that save.</summary>
-    public static void Start(string prefs = null, string eventUrl = "http://127.0.0.1:9/bury")
+    public static void Start(string prefs = null, string eventUrl = null)
     {
         Assembly.Load("Game");
         Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Prefs);
-        Environment.SetEnvironmentVariable("EVENT_TRACE_URL", eventUrl);
+        Environment.SetEnvironmentVariable("EVENT_TRACE_URL", eventUrl ?? Collector.Url);
         Simulation.Reset();
         new GameObject("BDLauncher").AddComponent<BDLauncher>();
         Simulation.Frame();
     }
 
     /// <summary>A fresh start past the privacy prompt, into the loaded campus.</summary>
-    public static void Campus(string eventUrl = "http://127.0.0.1:9/bury")
+    public static void Campus(string eventUrl = null)
     {
         Start(null, eventUrl);
         Click("Pop_PrivacyAndProtocol/panel/btn_on");
@@ -47,4 +52,66 @@ static class Play
     public static bool Shown(string path) => Simulation.Find(path)?.visible == true;
 
     public static int Coins => DataManager.Data.JYB;
+}
+
+/// <summary>The event-collection listener the tests point the game at, on 127.0.0.1; it keeps each body it receives.</summary>
+static class Collector
+{
+    static HttpListener listener;
+    static string url;
+    static readonly List<string> bodies = new List<string>();
+
+    public static string Url
+    {
+        get
+        {
+            if (listener == null)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                listener = new HttpListener();
+                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                listener.Start();
+                url = "http://127.0.0.1:" + port + "/bury";
+                new Thread(Serve) { IsBackground = true }.Start();
+            }
+            return url;
+        }
+    }
+
+    static void Serve()
+    {
+        while (true)
+        {
+            HttpListenerContext context = listener.GetContext();
+            string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+            lock (bodies)
+            {
+                bodies.Add(body);
+            }
+            context.Response.Close();
+        }
+    }
+
+    /// <summary>Plays on until a body containing the text has arrived; returns it, or null.</summary>
+    public static string Await(string text)
+    {
+        for (int i = 0; i < 300; i++)
+        {
+            lock (bodies)
+            {
+                string found = bodies.Find(b => b.Contains(text));
+                if (found != null)
+                {
+                    bodies.Clear();
+                    return found;
+                }
+            }
+            Play.Wait(0.1f);
+            Thread.Sleep(10);
+        }
+        return null;
+    }
 }
