@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -52,6 +53,13 @@ static class Play
     public static bool Shown(string path) => Simulation.Find(path)?.visible == true;
 
     public static int Coins => DataManager.Data.JYB;
+
+    /// <summary>The students walking past the gate (a hired one fades out but stays in its row).</summary>
+    public static List<Transform> Walkers() => Node("Win_GameMain/Centre/Mans").children
+        .SelectMany(row => row.children).Where(w => w.GetComponent<CanvasGroup>().alpha > 0).ToList();
+
+    /// <summary>The button of a student walking past the gate.</summary>
+    public static string WalkerButton() => "Win_GameMain/Centre/Mans/" + Walkers()[0].parent.name + "/man_gameMain(Clone)/btn";
 }
 
 /// <summary>The event-collection listener the tests point the game at, on 127.0.0.1; it keeps each body it receives.</summary>
