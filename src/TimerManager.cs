@@ -115,6 +115,8 @@ public class TimerManager : ManagerBase<TimerManager, TimerAttribute>
         list_keys     = new List<string>();
         dic_timer     = new Dictionary<string, Timer_old>();
         BDLauncher.OnAppPause += OnApplicationPause;
+        // Drives the Loop timers.
+        IEnumeratorTool.StartCoroutine(IUpdate());
     }
     private void OnApplicationPause()
     {

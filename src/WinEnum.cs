@@ -24,5 +24,7 @@ namespace BDFramework.UI
         Pop_GetStudent = 15,
         Pop_AD = 16,
         Pop_NewGuide = 17,
+        Win_CourseNursery = 18,
+        Win_StudyGarden = 19,
     }
 }

@@ -9,6 +9,7 @@ using DG.Tweening;
 using BDFramework.ResourceMgr;
 
 
+[UI((int)WinEnum.Win_CourseNursery, "Windows/Win_CourseNursery")]
 public class Win_CourseNursery : AWindow
 {
     [TransformPath("img_bg/BG/img_sha1")]
@@ -75,6 +76,7 @@ public class Win_CourseNursery : AWindow
         base.Open(uiMsg);
         Win_Info.Msg msg = new Win_Info.Msg();
         msg.returnWin = WinEnum.Win_Map;
+        msg.nowWin = WinEnum.Win_CourseNursery;
         UIManager.Inst.SendMessage(WinEnum.Win_Info, msg);
         // Repeats every 3 seconds; the key must match the Remove in Close, or the crying keeps
         // playing after the window closes.
@@ -157,7 +159,9 @@ public class Win_CourseNursery : AWindow
             {
                 num++;
                 // The integer Range gives event ids 1 to 5. The key carries the index, so each
-                // item gets its own one-shot timer with a 0 to 2 second delay.
+                // item gets its own one-shot timer with a 0 to 2 second delay; a timer still
+                // pending for the same item is replaced.
+                TimerManager.Inst.Remove(winName + "_think_timer" + rand);
                 TimerManager.Inst.Loop(winName + "_think_timer" + rand, UnityEngine.Random.Range(0f, 2f), () => { list_item[rand].OpenThink(UnityEngine.Random.Range(1, 6)); }, false);
             }
 

@@ -199,6 +199,8 @@ public class Win_Info : AWindow
 				obj_bottom.localScale=Vector3.zero;
 				OpenSubWin(SubType.None);
 				break;
+			case WinEnum.Win_CourseNursery:
+			case WinEnum.Win_StudyGarden:
 			case WinEnum.Win_School_Upgrade:
 				obj_returnBtn.localScale=Vector3.one;
 				obj_bottom.localScale=Vector3.zero;

@@ -251,6 +251,8 @@ public class Win_Map : AWindow
     [ButtonOnclick("Center/yuyingshi", true)]
     void openShouGongFang()
     {
+        Close();
+        UIManager.Inst.ShowWindow(WinEnum.Win_CourseNursery);
     }
     /// <summary>
     /// 进入学堂
@@ -278,6 +280,8 @@ public class Win_Map : AWindow
     [ButtonOnclick("Top/caiyuan", true)]
     void OpenCaiYuan()
     {
+        Close();
+        UIManager.Inst.ShowWindow(WinEnum.Win_StudyGarden);
     }
     /// <summary>
     /// 进入男德学院

@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using LitJson;
 using BDFramework.ResourceMgr;
 
+[UI((int)WinEnum.Win_StudyGarden, "Windows/Win_StudyGarden")]
 public class Win_StudyGarden : AWindow
 {
     #region 按钮组件
@@ -76,6 +77,7 @@ public class Win_StudyGarden : AWindow
         Win_Info.Msg msg = new Win_Info.Msg()
         {
             returnWin = WinEnum.Win_Map,
+            nowWin = WinEnum.Win_StudyGarden,
         };
         UIManager.Inst.SendMessage(WinEnum.Win_Info, msg);
     }

@@ -110,6 +110,20 @@ public class Win_StudyGarden_Item
 
     public void OpenThink(int id, Action action = null)
     {
+        eventId = id;
+        FixAction = action;
+        IsShow = true;
+        // The bubble CloseThink shrinks for this id: a thought for 0 to 2, a speech bubble otherwise.
+        if (id <= 2)
+        {
+            img_thinkInfo.sprite = BResources.Load<Sprite>("img/studyGarden/img_think_" + id);
+            this.obj_think.DOScale(Vector3.one, 0.5f);
+        }
+        else
+        {
+            txt_speakInfo.text = Tools.SpeakInfo(5);
+            this.obj_speak.DOScale(Vector3.one, 0.5f);
+        }
     }
 
     /// <summary>

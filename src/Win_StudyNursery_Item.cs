@@ -90,6 +90,19 @@ public class Win_StudyNursery_Item
     public void OpenThink(int id, Action action = null)
     {
         eventId = id;
+        FixAction = action;
+        IsShow = true;
+        // The bubble CloseThink shrinks for this id: a thought for 0 and 1, a speech bubble otherwise.
+        if (id <= 1)
+        {
+            img_thinkInfo.sprite = BResources.Load<Sprite>("img/studyNursery/img_think_" + id);
+            obj_think.DOScale(Vector3.one, 0.5f);
+        }
+        else
+        {
+            txt_speakInfo.text = Tools.SpeakInfo(4);
+            obj_speak.DOScale(Vector3.one, 0.5f);
+        }
     }
 
     public void CloseThink()

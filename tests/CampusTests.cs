@@ -10,7 +10,7 @@ public class CampusTests
     {
         Start();
         Click("Pop_PrivacyAndProtocol/panel/btn_on");
-        Assert.Equal("加载：2/16", Text("Win_Loading/txt_info"));
+        Assert.Equal("加载：2/18", Text("Win_Loading/txt_info"));
         Wait(2);
         Assert.False(Shown("Win_Loading"));
         Assert.Equal("30000", Text("Win_Info/base/top/infos/JYB/txt_num"));
