@@ -58,8 +58,47 @@ static class Play
     public static List<Transform> Walkers() => Node("Win_GameMain/Centre/Mans").children
         .SelectMany(row => row.children).Where(w => w.GetComponent<CanvasGroup>().alpha > 0).ToList();
 
-    /// <summary>The button of a student walking past the gate.</summary>
-    public static string WalkerButton() => "Win_GameMain/Centre/Mans/" + Walkers()[0].parent.name + "/man_gameMain(Clone)/btn";
+    /// <summary>The button of a student walking past the gate (in a row whose first walker is not a hired one).</summary>
+    public static string WalkerButton() => "Win_GameMain/Centre/Mans/"
+        + Walkers().First(w => w.parent.GetChild(0).GetComponent<CanvasGroup>().alpha > 0).parent.name + "/man_gameMain(Clone)/btn";
+
+    /// <summary>Hires walking students as a player does, closing the new-student picture each time.</summary>
+    public static void Hire(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Click(WalkerButton());
+            Click("Pop_StudentInfo/panel/btn");
+            Wait(1);
+            Click("Pop_GetStudent/btn_close");
+        }
+    }
+
+    /// <summary>The path of a node from its window's root, as a player names it.</summary>
+    public static string PathOf(Transform node, string window)
+    {
+        string path = node.name;
+        for (Transform t = node.parent; t.name != window; t = t.parent)
+        {
+            path = t.name + "/" + path;
+        }
+        return window + "/" + path;
+    }
+
+    /// <summary>Every node named so under the node, at any depth.</summary>
+    public static List<Transform> All(Transform root, string name)
+    {
+        List<Transform> found = new List<Transform>();
+        foreach (Transform child in root.children)
+        {
+            if (child.name == name)
+            {
+                found.Add(child);
+            }
+            found.AddRange(All(child, name));
+        }
+        return found;
+    }
 }
 
 /// <summary>The event-collection listener the tests point the game at, on 127.0.0.1; it keeps each body it receives.</summary>
