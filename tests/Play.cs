@@ -30,6 +30,7 @@ static class Play
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Prefs);
         Environment.SetEnvironmentVariable("EVENT_TRACE_URL", eventUrl ?? Collector.Url);
         Simulation.Reset();
+        Collector.Clear();
         new GameObject("BDLauncher").AddComponent<BDLauncher>();
         Simulation.Frame();
     }
@@ -139,6 +140,14 @@ static class Collector
                 bodies.Add(body);
             }
             context.Response.Close();
+        }
+    }
+
+    public static void Clear()
+    {
+        lock (bodies)
+        {
+            bodies.Clear();
         }
     }
 
