@@ -584,12 +584,12 @@ public class Win_CourseClassroom : AWindow
                 .Where("Id = " + course.level)
                 .From<cfg_classculture>("*");
 
-            // The time since the lesson started is compared against the configured lesson length
-            // to decide whether the lesson is already over.
-            timeNum = Tools.DateDiffSeconds(course.dateTime);
+            // What is left of the lesson: its configured length less the time since it started;
+            // nothing left means the lesson is already over.
+            timeNum = data2.time - Tools.DateDiffSeconds(course.dateTime);
             SetWinInfoTimer();
             
-            if (timeNum >= data2.time)
+            if (timeNum <= 0)
             {
                 Debug.Log("上课时间到了");
                 Clear();
