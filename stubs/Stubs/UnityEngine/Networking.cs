@@ -26,7 +26,8 @@ namespace UnityEngine.Networking
     {
         internal Task task;
 
-        internal override bool isDone => task.IsCompleted;
+        /// <summary>Time is simulated, so a frame gives the answer up to a second of real time to come in.</summary>
+        internal override bool isDone => task.Wait(TimeSpan.FromSeconds(1));
     }
 
     public class UnityWebRequest : IDisposable
