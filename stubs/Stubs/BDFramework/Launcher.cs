@@ -47,10 +47,7 @@ namespace BDFramework
 
         void Start()
         {
-            Type stubs = typeof(BDLauncher);
-            List<Type> types = AppDomain.CurrentDomain.GetAssemblies()
-                .Where(a => a == stubs.Assembly || a.GetReferencedAssemblies().Any(r => r.Name == stubs.Assembly.GetName().Name))
-                .SelectMany(a => a.GetTypes()).ToList();
+            List<Type> types = Simulation.ScriptTypes().ToList();
             List<IManager> managers = types.Where(t => !t.IsAbstract && IsManager(t))
                 .Select(t => (IManager)Activator.CreateInstance(t)).ToList();
             foreach (IManager manager in managers)

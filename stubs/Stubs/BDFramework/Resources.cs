@@ -175,9 +175,7 @@ namespace BDFramework.ResourceMgr
         {
             if (componentTypes == null)
             {
-                componentTypes = AppDomain.CurrentDomain.GetAssemblies()
-                    .Where(a => a == typeof(Component).Assembly || a.GetReferencedAssemblies().Any(r => r.Name == typeof(Component).Assembly.GetName().Name))
-                    .SelectMany(a => a.GetTypes())
+                componentTypes = Simulation.ScriptTypes()
                     .Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
                     .GroupBy(t => t.Name).ToDictionary(g => g.Key, g => g.First());
             }
