@@ -59,9 +59,26 @@ static class Play
     public static List<Transform> Walkers() => Node("Win_GameMain/Centre/Mans").children
         .SelectMany(row => row.children).Where(w => w.GetComponent<CanvasGroup>().alpha > 0).ToList();
 
-    /// <summary>The button of a student walking past the gate (in a row whose first walker is not a hired one).</summary>
-    public static string WalkerButton() => "Win_GameMain/Centre/Mans/"
-        + Walkers().First(w => w.parent.GetChild(0).GetComponent<CanvasGroup>().alpha > 0).parent.name + "/man_gameMain(Clone)/btn";
+    /// <summary>
+    /// The path of a walking student's button that a click reaches (a hired one stays first in its
+    /// row, so it waits for a walker to turn into another row).
+    /// </summary>
+    public static string WalkerButton()
+    {
+        for (int i = 0; i < 60; i++)
+        {
+            foreach (Transform walker in Walkers())
+            {
+                string path = PathOf(walker, "Win_GameMain") + "/btn";
+                if (Simulation.Find(path) == walker.Find("btn"))
+                {
+                    return path;
+                }
+            }
+            Wait(5);
+        }
+        throw new Exception("no walking student to click");
+    }
 
     /// <summary>Hires walking students as a player does, closing the new-student picture each time.</summary>
     public static void Hire(int count)

@@ -86,9 +86,9 @@ public class SaveTests
     [Fact]
     public void AClickPlaysTheClickSound()
     {
-        Start();
+        Campus();
         Simulation.Lines.Clear();
-        Click("Pop_PrivacyAndProtocol/panel/btn_on");
+        Click("Win_Info/content/SubWin_GameMain/Bottom/btn/btn_map");
         Assert.Equal("[audio] Music/effects_BtnClick", Simulation.Lines.Find(l => l.StartsWith("[audio]")));
     }
 
