@@ -13,20 +13,6 @@ public class LessonTests
     const string Picked = "Win_Info/content/SubWin_Course/Bottom/btn_play/img_bg/txt_sutdentNum";
     const string PlayButton = "Win_Info/content/SubWin_Course/Bottom/btn_play";
 
-    /// <summary>The campus with desks on the first places of the classroom and hired students, then the classroom.</summary>
-    static void Classroom(int desks, int students)
-    {
-        Campus();
-        DataManager.Inst.SetIsShowGuide(false);
-        for (int i = 0; i < desks; i++)
-        {
-            DataManager.Data.classroomMap[i] = i + 1;
-        }
-        Hire(students);
-        Click("Win_Info/content/SubWin_GameMain/Bottom/btn/btn_map");
-        Click("Win_Map/Center/xuetang");
-    }
-
     static Course Lesson => DataManager.Inst.GetCourse(CourseType.Classroom);
 
     static string Slot(int i) => "Win_StudentsList/scroll/mask/content/template/list/" + i + "/btn";

@@ -45,6 +45,26 @@ static class Play
 
     public static void Click(string path) => Assert.Null(Simulation.Click(path));
 
+    /// <summary>From the campus through the map into the classroom.</summary>
+    public static void GoToClassroom()
+    {
+        Click("Win_Info/content/SubWin_GameMain/Bottom/btn/btn_map");
+        Click("Win_Map/Center/xuetang");
+    }
+
+    /// <summary>The campus with desks on the first places of the classroom and hired students, then the classroom.</summary>
+    public static void Classroom(int desks, int students)
+    {
+        Campus();
+        DataManager.Inst.SetIsShowGuide(false);
+        for (int i = 0; i < desks; i++)
+        {
+            DataManager.Data.classroomMap[i] = i + 1;
+        }
+        Hire(students);
+        GoToClassroom();
+    }
+
     public static void Wait(float seconds) => Simulation.Step(seconds);
 
     public static Transform Node(string path) => Simulation.Find(path) ?? throw new Exception("no node " + path);

@@ -62,12 +62,7 @@ public class SaveTests
     [Fact]
     public void ALessonRunningAtQuitGoesOnWithTheTimeLeft()
     {
-        Campus();
-        DataManager.Inst.SetIsShowGuide(false);
-        DataManager.Data.classroomMap[0] = 1;
-        Hire(1);
-        Click("Win_Info/content/SubWin_GameMain/Bottom/btn/btn_map");
-        Click("Win_Map/Center/xuetang");
+        Classroom(1, 1);
         Click("Win_Info/content/SubWin_Course/Bottom/obj_status/obj_status0");
         Click("Win_StudentsList/scroll/mask/content/template/list/0/btn");
         Click("Win_Info/content/SubWin_Course/Bottom/btn_play");
@@ -75,8 +70,7 @@ public class SaveTests
         Simulation.Quit();
 
         Login();
-        Click("Win_Info/content/SubWin_GameMain/Bottom/btn/btn_map");
-        Click("Win_Map/Center/xuetang");
+        GoToClassroom();
         Assert.Equal(1, DataManager.Inst.GetCourse(CourseType.Classroom).status);
         Assert.True(Shown("Win_CourseClassroom/mapLayout/seat0/obj_parent/student(Clone)/img_man"));
         string[] left = Text("Win_Info/content/SubWin_Course/Bottom/obj_status/obj_status1/txt_timer").Split(':');

@@ -10,8 +10,7 @@ public class ShopTests
     static void OpenShop()
     {
         Campus();
-        Click("Win_Info/content/SubWin_GameMain/Bottom/btn/btn_map");
-        Click("Win_Map/Center/xuetang");
+        GoToClassroom();
         Click("Win_Info/content/SubWin_Course/Bottom/obj_otherBtns/btn_layout");
     }
 
