@@ -38,7 +38,14 @@ static class Program
                     Report(Simulation.Toggle(argument ?? ""));
                     break;
                 case "wait":
-                    Simulation.Step(float.Parse(argument ?? "1", CultureInfo.InvariantCulture));
+                    if (float.TryParse(argument ?? "1", NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+                    {
+                        Simulation.Step(seconds);
+                    }
+                    else
+                    {
+                        Console.WriteLine("wait takes a number of seconds");
+                    }
                     break;
                 case "show":
                     Console.Write(Simulation.Screen(argument));
