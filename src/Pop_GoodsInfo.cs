@@ -48,14 +48,14 @@ public class Pop_GoodsInfo : AWindow {
         img_icon.sprite = BDFramework.ResourceMgr.BResources.Load<Sprite>("img/goods/" + goods.goods_picture);
         img_icon.SetNativeSize();
         txt_info.text = goods.goods_describe;
-        // reword[0] names the bonus kind (2 fame, 1 tuition) and reword[1] its amount; the first
+        // reword[0] names the bonus kind (2 fame, 3 tuition) and reword[1] its amount; the first
         // two rows show at most one of them.
         if (goods.reword[0] == 2) {
             list_item[0].Show(string.Format("声望 <color=#19a43d>+{0}</color>", goods.reword[1]));
         } else {
             list_item[0].Hide();
         }
-        if (goods.reword[0] == 1) {
+        if (goods.reword[0] == 3) {
             list_item[1].Show(string.Format("学生的学费 <color=#19a43d>+{0}</color>", goods.reword[1]));
         } else {
             list_item[1].Hide();

@@ -40,7 +40,7 @@ public class TaskManager : BDFramework.Mgr.ManagerBase<TaskManager, TimerAttribu
     }
 
     /// <summary>
-    /// Sends nothing once the chain has ended. CompleteAll has already told Win_Info about the end.
+    /// Closes Pop_Task once the chain has ended. CompleteAll has already told Win_Info about the end.
     /// </summary>
     public void ShowTaksUI( BDFramework.UI.WinEnum nowWin )
     {
@@ -96,6 +96,10 @@ public class TaskManager : BDFramework.Mgr.ManagerBase<TaskManager, TimerAttribu
 
             UIManager.Inst.SendMessage(BDFramework.UI.WinEnum.Pop_Task, msg_pop_task);
         }
+        else
+        {
+            UIManager.Inst.CloseWindow(BDFramework.UI.WinEnum.Pop_Task);
+        }
     }
 
     /// <summary>
@@ -108,7 +112,7 @@ public class TaskManager : BDFramework.Mgr.ManagerBase<TaskManager, TimerAttribu
             .Where($"Id = {taskId}")
             .From<cfg_guidetask>("*");
 
-        // Advances before calling ShowTaksUI again, so the popup shows the next task, or nothing
+        // Advances before calling ShowTaksUI again, so the popup shows the next task, or closes
         // after the last one.
         DataManager.Data.taskId++;
 

@@ -25,19 +25,20 @@ public class Tools
 		//验证数据
 		List<float> tempList = new List<float>(arr);
 
-		float tempData = arr[0];
-		for (int i = 1; i < num; i++)
+		float tempData;
+		for (int i = 0; i < num; i++)
 		{
+			tempData = float.MinValue;
 			for (int i1 = 0; i1 < tempList.Count; i1++)
 			{
 				//更新数组中的最大值
-				if (tempData < tempList[i])
+				if (tempData < tempList[i1])
 				{ 
-					tempData = tempList[i];
+					tempData = tempList[i1];
 					maxIdx[i] = i1;
 				}
 				//有相等的
-				else if (tempData == tempList[i])
+				else if (tempData == tempList[i1])
 				{
 					if (Random.Range(0.0f, 1.0f) > 0.5f)
 					{
@@ -47,7 +48,7 @@ public class Tools
 				
 			}
 
-			tempList[maxIdx[i]] = 0; //对数据查重
+			tempList[maxIdx[i]] = float.MinValue; //对数据查重
 		}
 		
 		return maxIdx;

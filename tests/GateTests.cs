@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -19,6 +20,9 @@ public class GateTests
         Wait(1);
         Assert.Equal(30000 - price, Coins);
         Assert.Single(DataManager.Data.studentList);
+        Student hired = DataManager.Inst.GetAllStudent()[0];
+        Assert.Equal(hired.talent.Count, hired.talent.Distinct().Count());
+        Assert.True(hired.talent.Min(t => hired.hexPro[t]) >= Enumerable.Range(0, 6).Except(hired.talent).Max(i => hired.hexPro[i]));
         Assert.Equal("1", Text("Win_Info/base/top/infos/student/txt_num"));
         Assert.False(Shown("Pop_StudentInfo/panel"));
         Assert.True(Shown("Pop_GetStudent/Plane/img_man"));

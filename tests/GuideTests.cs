@@ -103,5 +103,6 @@ public class GuideTests
         Assert.Equal(35000, Coins);
         Assert.Equal(8, DataManager.Data.taskId);
         Assert.False(Shown(Task));
+        Assert.False(Shown("Pop_Task"));
     }
 }

@@ -39,7 +39,7 @@ public class LessonTests
     static int AnswerQuestion(bool right)
     {
         string question = Text("Pop_Question/txt_info");
-        string[] answers = SqliteHelper.DB.GetTableRuntime().Where("question_type = 1").FromAll<cfg_question>("*").First(q => q.talk == question).answer_a;
+        string[] answers = SqliteHelper.DB.GetTableRuntime().FromAll<cfg_question>("*").First(q => q.talk == question).answer_a;
         string pick = right ? answers[0] : answers[1];
         int button = Enumerable.Range(0, 4).First(i => Shown($"Pop_Question/btns/{i}") && Text($"Pop_Question/btns/{i}/txt_info") == pick);
         int coins = Coins;

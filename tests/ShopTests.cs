@@ -36,6 +36,27 @@ public class ShopTests
     }
 
     [Fact]
+    public void ALecternShowsTheTuitionItGrants()
+    {
+        OpenShop();
+        DataManager.Inst.SetIsShowGuide(false);
+        for (int bought = 0; bought < 5; bought++)
+        {
+            Click(Unbought);
+            Click(Buy);
+            Wait(1);
+            Click("Win_Info/content/SubWin_Course/Bottom/obj_otherBtns/btn_layout");
+        }
+        Click(Unbought);
+        Assert.StartsWith("先生讲课用的桌子", Text("Pop_GoodsInfo/panel/txt_info"));
+        Assert.False(Shown("Pop_GoodsInfo/panel/list/0"));
+        Assert.Equal("学生的学费 <color=#19a43d>+10</color>", Text("Pop_GoodsInfo/panel/list/1/txt_num"));
+        int tuition = DataManager.Inst.GetCourse(CourseType.Classroom).tuition;
+        Click(Buy);
+        Assert.Equal(tuition + 10, DataManager.Inst.GetCourse(CourseType.Classroom).tuition);
+    }
+
+    [Fact]
     public void WithoutTheCoinsNothingIsBought()
     {
         OpenShop();

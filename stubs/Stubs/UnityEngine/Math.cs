@@ -162,8 +162,6 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random();
 
-        public static void InitState(int seed) => generator = new System.Random(seed);
-
         public static int Range(int min, int max) => min >= max ? min : generator.Next(min, max);
 
         public static float Range(float min, float max)
