@@ -34,7 +34,7 @@ public class SubWin_Fair_ShiJi : AWindow
                 // Random.Range with int bounds excludes the maximum, so this picks 1 or 2; the
                 // walker sprite below picks 1 to 6.
                 img_man.sprite = BResources.Load<Sprite>($"img/man/img_nv_0{Random.Range(1, 3)}_bm");
-                obj.Find("img_man").transform.DOLocalMoveY(obj.localPosition.y + Random.Range(1f, 3), Random.Range(0.4f, 0.8f)).SetLoops(-1, LoopType.Yoyo);
+                obj.Find("img_man").transform.DOLocalMoveY(img_man.transform.localPosition.y + Random.Range(1f, 3), Random.Range(0.4f, 0.8f)).SetLoops(-1, LoopType.Yoyo);
             }
             else
             {
@@ -66,7 +66,7 @@ public class SubWin_Fair_ShiJi : AWindow
         {
             // Higher y sorts first and is drawn behind, so lower walkers appear in front; this
             // runs every tween update.
-            moveManList.Sort((a, b) => a.transform.localPosition.y < b.transform.localPosition.y ? 1 : -1);
+            moveManList.Sort((a, b) => b.transform.localPosition.y.CompareTo(a.transform.localPosition.y));
             obj.transform.SetSiblingIndex(moveManList.IndexOf(obj));
         }
         void MoveDone()
@@ -128,6 +128,6 @@ public class SubWin_Fair_ShiJi : AWindow
     [ButtonOnclick("Centre/img_zhaomu/btn")]
     void Open_ZhaoMu()
     {
-        new Msg().IsOpenZhaoMu = true;
+        this.Parent.SendMessage(new Msg { IsOpenZhaoMu = true });
     }
 }

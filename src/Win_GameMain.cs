@@ -248,7 +248,7 @@ public class Win_GameMain : AWindow
         int offTime = Tools.DateDiffSeconds(DataManager.Data.offlineTime);
         int newCreateNum = offTime / timeCreateMan;
         int x = timeCreateMan - offTime % timeCreateMan;
-        newCreateNum = (list_manTimer.Count + newCreateNum) > maxDesktopManNum ? 0 : newCreateNum;
+        newCreateNum = Mathf.Min(list_manTimer.Count + newCreateNum, maxDesktopManNum) - list_manTimer.Count;
         BDebug.Log("距离上次登录时间差：" + offTime + "   添加的小人数量：" + newCreateNum);
         //差值补足小人
         for (int i = 0; i < newCreateNum; i++)
@@ -416,12 +416,14 @@ public class Win_GameMain : AWindow
         }
 
         System.DateTime nowDateTime = System.DateTime.Now;
-        lastClickTime = nowDateTime;
         img_man.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
         img_man.transform.DOScale(Vector3.one, 0.1f).SetEase(Ease.InBounce);
 
         System.TimeSpan ts = nowDateTime - lastClickTime;
-        if (ts.TotalMilliseconds <= 5000)
+        lastClickTime = nowDateTime;
+        // A click more than 5 s after the one before it resets a started combo; the first click of
+        // a combo always counts.
+        if (clickTimes == 0 || ts.TotalMilliseconds <= 5000)
         {
             clickTimes++;
             if (clickTimes <= 3)
@@ -545,7 +547,7 @@ public class Win_GameMain : AWindow
         DataManager.Data.desktopManTimerNum = list_manTimer.Count;
         DataManager.Data.desktopManClickNum = list_manClick.Count;
         Debug.Log("当前人物数量：" + DataManager.Data.desktopManTimerNum);
-        BDebug.Log("主页面小人数量：" + list_manTimer.Count + list_manClick.Count);
+        BDebug.Log("主页面小人数量：" + (list_manTimer.Count + list_manClick.Count));
     }
 
     /// <summary>

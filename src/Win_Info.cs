@@ -196,6 +196,7 @@ public class Win_Info : AWindow
 				break;
 			case WinEnum.Win_StudentInfo:
 			case WinEnum.Win_LayoutRoom:
+				obj_returnBtn.localScale=Vector3.one;
 				obj_bottom.localScale=Vector3.zero;
 				OpenSubWin(SubType.None);
 				break;

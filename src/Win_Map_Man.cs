@@ -189,6 +189,7 @@ public class Win_Map_Man
                 // With base_size 0.5: x = 20, y = 239*0.5/2 - 15 = 44.75.
                 obj_speak.transform.localPosition = new Vector3(40 * base_size, FixHeight * base_size / 2 - 30 * base_size, 0);
                 speak_scale = new Vector3(1, 1, 1);
+                txt_speak.transform.localScale = new Vector3(1, 1, 1);
                 break;
             case SpeakLocation.LeftBottom:
                 obj_speak.transform.localPosition = new Vector3(40 * -base_size, -(FixHeight * base_size / 2 - 30 * base_size), 0);
@@ -349,9 +350,9 @@ public class Win_Map_Man
         {
             man.transform.localScale = new Vector3(-base_size, base_size, base_size);
         }
-        // moveTimeArr must hold an entry for each index up to path.Count - 1; index 0 is never
-        // read. A null array throws here.
-        float m = moveTimeArr[Index];
+        // moveTimeArr holds an entry for each index up to path.Count - 1 (index 0 is never read);
+        // without one, each leg takes a random time in move_time_range.
+        float m = moveTimeArr != null ? moveTimeArr[Index] : Random.Range(move_time_range[0], move_time_range[1]);
         if (Index == path.Count - 1)
         {
             moveAnim = obj.transform.DOLocalMove(pos, m).SetEase(Ease.Linear).OnComplete(() =>
@@ -374,8 +375,7 @@ public class Win_Map_Man
     void MoveToComplete(callback call = null)
     {
         this.SetActive(false);
-        // call must be non-null here; it is invoked without a check.
-        call(this.id - 20);
+        call?.Invoke(this.id - 20);
 
     }
     /// <summary>
@@ -561,6 +561,7 @@ public class Win_Map_Man
     /// </summary>
     public void Destroy()
     {
+        StopAll();
         SetActive(false);
         obj.transform.localPosition = new Vector3(0, 0, 0);
         CloseSpeak();
@@ -568,7 +569,21 @@ public class Win_Map_Man
 
     public void DestroySchool()
     {
+        StopAll();
         SetActive(false);
         obj.transform.localPosition = new Vector3(0, 0, 0);
+    }
+
+    /// <summary>
+    /// Stops the walk, the fades and the speech cycle, so nothing brings a put-away walker back.
+    /// </summary>
+    void StopAll()
+    {
+        obj.transform.DOKill();
+        obj_speak.transform.DOKill();
+        foreach (string key in new[] { "MoveTo", "MoveReverse", "Move", "Alpha", "MapManShowSpeak", "MapManStartSpeak" })
+        {
+            TimerManager.Inst.Stop(key + id);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -61,6 +62,12 @@ public class GateTests
         Wait(14);
         Assert.Contains(Coins, new[] { 30010, 30100 });
         Wait(6);
+        Assert.Equal("50/50", Text(Leaflets));
+
+        Click(Teacher);
+        Thread.Sleep(5100);
+        Click(Teacher);
+        Click(Teacher);
         Assert.Equal("50/50", Text(Leaflets));
     }
 

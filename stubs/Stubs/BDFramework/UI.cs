@@ -67,6 +67,9 @@ namespace BDFramework.UFlux
 
         public Transform Transform { get; private set; }
 
+        /// <summary>The window this one is a sub window of, for the messages it sends up.</summary>
+        public AWindow Parent { get; private set; }
+
         internal void Load(Transform parent)
         {
             GameObject prefab = BResources.Load<GameObject>(resPath);
@@ -122,6 +125,7 @@ namespace BDFramework.UFlux
         public void RegisterSubWindow(AWindow subwin)
         {
             subwin.Bind();
+            subwin.Parent = this;
             subWindows.Add(subwin);
             subwin.Init();
         }

@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): tweens that really move positions, rotations, scales, alphas
-// and floats over the simulated time of the engine stand-in, with easing, loops, ids, pausing and
-// the onUpdate/onComplete callbacks. Only what the game calls.
+// and floats over the simulated time of the engine stand-in, with easing, loops, ids, pausing,
+// killing and the onUpdate/onComplete callbacks. Only what the game calls.
 using System;
 using System.Collections.Generic;
 using DG.Tweening.Core;
@@ -50,6 +50,7 @@ namespace DG.Tweening
         internal int loops = 1;
         internal LoopType loopType;
         internal bool paused;
+        internal bool killed;
         internal readonly Component target;
         readonly float duration;
         readonly Action begin;
@@ -129,6 +130,10 @@ namespace DG.Tweening
         {
             foreach (Tween tween in tweens.ToArray())
             {
+                if (tween.killed)
+                {
+                    continue;
+                }
                 if (tween.target != null && !tween.target.gameObject.inScene)
                 {
                     tweens.Remove(tween);
@@ -165,10 +170,24 @@ namespace DG.Tweening
             }
             return count;
         }
+
+        /// <summary>Stops for good every tween with this id or on this target; returns how many.</summary>
+        public static int Kill(object targetOrId)
+        {
+            List<Tween> killed = tweens.FindAll(tween => Equals(tween.id, targetOrId) || ReferenceEquals(tween.target, targetOrId));
+            foreach (Tween tween in killed)
+            {
+                tween.killed = true;
+                tweens.Remove(tween);
+            }
+            return killed.Count;
+        }
     }
 
     public static class ShortcutExtensions
     {
+        public static int DOKill(this Component target) => DOTween.Kill(target);
+
         static Tweener Move(Transform target, float duration, Func<Vector3> get, Action<Vector3> set, Func<Vector3, Vector3> end)
         {
             Vector3 from = default;
