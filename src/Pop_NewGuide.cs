@@ -246,8 +246,10 @@ public class Pop_NewGuide : AWindow
     //呼吸灯动画
     void setImageAnimate(Image circle,Image hand)
     {
-        // Loops of -1 repeat forever, and each call adds a new tween to the transform. Revisiting
-        // a step therefore stacks another pulsing tween on the same objects.
+        // Loops of -1 repeat forever, so the pulse a step left on these objects is killed before a
+        // new one starts.
+        circle.transform.DOKill();
+        hand.transform.DOKill();
         circle.transform.DOScale(Vector3.one * 1.5f, 1.0f).SetLoops(-1, LoopType.Yoyo);
         hand.transform.DOScale(Vector3.one * 1.01f, 1.0f).SetLoops(-1, LoopType.Yoyo);
     }

@@ -91,11 +91,11 @@ public class Pop_Tips : AWindow
     }
     void ShowTips()
     {
-        // Pauses any running stage of the previous tip so its pending Close doesn't cut the new
+        // Kills any running stage of the previous tip so its pending Close doesn't cut the new
         // one short.
-        DOTween.Pause("POPTipsAnim1");
-        DOTween.Pause("POPTipsAnim2");
-        DOTween.Pause("POPTipsAnim3");
+        DOTween.Kill("POPTipsAnim1");
+        DOTween.Kill("POPTipsAnim2");
+        DOTween.Kill("POPTipsAnim3");
         var t1 = cg_tips.DOFade(1, 0.5f);
         t1.onComplete = HideTimer;
         t1.SetId("POPTipsAnim1");

@@ -124,14 +124,14 @@ public class TaskManager : BDFramework.Mgr.ManagerBase<TaskManager, TimerAttribu
             DataManager.Inst.SetJYB(task.task_reward[1]);
         }
 
+        // Reset before the next task is shown, so that a following Study task counts from zero.
+        DataManager.Data.studyNum = 0;
+
         ShowTaksUI(nowWin);
         Pop_Tips.Msg msg = new Pop_Tips.Msg();
         msg.type = 1;
         msg.msg = $"<color=#267B1D>+{task.task_reward[1]}</color>";
         UIManager.Inst.SendMessage(BDFramework.UI.WinEnum.Pop_Tips, msg);
-
-        // Reset so that a following Study task counts from zero.
-        DataManager.Data.studyNum = 0;
     }
 
     /// <summary>

@@ -192,6 +192,8 @@ public class TimerManager : ManagerBase<TimerManager, TimerAttribute>
                     else
                     {
                         Remove(key);
+                        // The next key has moved into this place.
+                        i--;
                     }
 
                 }

@@ -91,6 +91,20 @@ public class GuideTests
     }
 
     [Fact]
+    public void LessonsHeldBeforeAStudyTaskDoNotCountForIt()
+    {
+        Campus();
+        DataManager.Inst.SetIsShowGuide(false);
+        DataManager.Data.taskId = 6;
+        DataManager.Inst.GetCourse(CourseType.Classroom).level = 2;
+        DataManager.Data.studyNum = 2;
+        Click(Task);
+        Click(TaskButton);
+        Assert.Equal("上2堂课", Text("Pop_Task/panel/txt_descr"));
+        Assert.Equal("前往", Text("Pop_Task/panel/btn/txt_btnName"));
+    }
+
+    [Fact]
     public void ClaimingTheLastTaskEndsTheChainAndHidesTheTaskButton()
     {
         Campus();
