@@ -270,7 +270,7 @@ public class ClassroomStudent
             PlayTexttag(eventJYB);
             DataManager.Inst.SetJYB(eventJYB);
 
-            obj_startEvent.localScale = Vector3.zero;
+            obj_startEvent.localScale = student.tuition > 0 ? Vector3.one : Vector3.zero;
             eventJYB = 0;
         }
         // The reputation amount is only cleared here and is not added anywhere.
@@ -473,7 +473,7 @@ public class ClassroomStudent
     {
 
         obj_other_zs.localScale = Vector3.one;
-        obj_startEvent.localScale = Vector3.one;
+        obj_startEvent.localScale = student.tuition > 0 ? Vector3.one : Vector3.zero;
         obj_man_zs.localScale = Vector3.one;
 
         Play_Idle();
@@ -676,9 +676,8 @@ public class ClassroomStudent
         var animIdleTime = 2;
         var dir = UnityEngine.Random.Range(0, 1f) > 0.5f ? 1 : -1;
         // The first swing goes to one random side. Only then does the endless yoyo between +5 and
-        // -5 degrees start, and only that looped tween carries the idle id that StopAllAnim
-        // pauses.
-        obj_man.DORotate(Vector3.forward * dir * angle, animIdleTime).onComplete = ()=>
+        // -5 degrees start. Both carry the idle id that StopAllAnim kills.
+        obj_man.DORotate(Vector3.forward * dir * angle, animIdleTime).SetId("CRStudent_Idle" + student.id).onComplete = ()=>
         {
             var anim = obj_man.DORotate(Vector3.forward * -dir *angle, animIdleTime);
             anim.SetEase(Ease.Linear);
@@ -781,7 +780,7 @@ public class ClassroomStudent
     /// Cycles the steam sprites one at a time. It shows the current sprite and hides the previous
     /// one, wrapping at the end of the list. With three children the order of visible sprites is 0,
     /// 1, 2, 0. The 0.1s scale tween on the parent does nothing visible; it only acts as a timer
-    /// that calls this method again. It keeps chaining until StopAllAnim pauses it by id.
+    /// that calls this method again. It keeps chaining until StopAllAnim kills it by id.
     /// </summary>
     void AnimYun()
     {
@@ -807,13 +806,13 @@ public class ClassroomStudent
     {
         //man
         obj_man.localRotation = Quaternion.identity;
-        // Paused by id rather than killed, and keyed by student id so other students' tweens are
-        // untouched.
-        DOTween.Pause("CRStudent_MoveX" + student.id);
-        DOTween.Pause("CRStudent_MoveY" + student.id);
-        DOTween.Pause("CRStudent_Idle" + student.id);
-        DOTween.Pause("CRStudent_Eat" + student.id);
-        DOTween.Pause("CRStudent_Eat_Yun" + student.id);
+        obj_man.localScale = Vector3.one;
+        // Killed by id, keyed by student id so other students' tweens are untouched.
+        DOTween.Kill("CRStudent_MoveX" + student.id);
+        DOTween.Kill("CRStudent_MoveY" + student.id);
+        DOTween.Kill("CRStudent_Idle" + student.id);
+        DOTween.Kill("CRStudent_Eat" + student.id);
+        DOTween.Kill("CRStudent_Eat_Yun" + student.id);
         foreach (var item in list_yun)
         {
             item.localScale = Vector3.zero; ;

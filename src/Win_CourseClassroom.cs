@@ -417,8 +417,9 @@ public class Win_CourseClassroom : AWindow
     private void StartEvent()
     {
         moveEndNum++;
-        // Event timers start once the arrival count reaches the number of pooled student objects.
-        if (moveEndNum >= list_studentItem.Count)
+        // Event timers start once the arrival count reaches the number of students in the lesson.
+        // The pool of student objects can be larger, after a bigger lesson.
+        if (moveEndNum >= DataManager.Inst.GetCourse(CourseType.Classroom).studentList.Count)
         {
             BDebug.Log("学生全部回到座位");
             TimerManager.Inst.Start("CR_Event_main", 5, RangeEvent);
@@ -463,9 +464,11 @@ public class Win_CourseClassroom : AWindow
             }
         }
         
+        // Only the first pooled objects hold this lesson's students.
+        int count = DataManager.Inst.GetCourse(CourseType.Classroom).studentList.Count;
         int playCount = 0;
         List<int> indexs = new List<int>();
-        for (int i = 0; i < list_studentItem.Count; i++)
+        for (int i = 0; i < count; i++)
         {
             if(!list_studentItem[i].GetEventStatus())
             {
@@ -479,7 +482,7 @@ public class Win_CourseClassroom : AWindow
         
         // This caps concurrent events at count / 3 + 1. With 7 students, a new event starts only
         // while fewer than 3 are busy.
-        if (playCount < list_studentItem.Count / 3 + 1 && indexs.Count > 0)
+        if (playCount < count / 3 + 1 && indexs.Count > 0)
         {
             int num2 = indexs[UnityEngine.Random.Range(0, indexs.Count)];
             list_studentItem[num2].Event(eventData);

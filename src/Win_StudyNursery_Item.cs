@@ -25,6 +25,7 @@ public class Win_StudyNursery_Item
 
     float time1;
     float time2;
+    Vector3 bbPos;
     public bool IsShow { get; private set; }
     /// <summary>
     /// Children are found by fixed names. Both bubbles start at scale zero, so they are hidden
@@ -37,6 +38,7 @@ public class Win_StudyNursery_Item
         obj_speak = o.transform.Find("obj_speak");
         obj_img_man = o.transform.Find("img_man");
         obj_bb = o.transform.Find("img_man/img_bb");
+        bbPos = obj_bb.localPosition;
         txt_speakInfo = o.transform.Find("obj_speak/Text").GetComponent<Text>();
         img_man = obj_img_man.GetComponent<Image>();
         img_puTuan = o.transform.Find("img_puTuan").GetComponent<Image>();
@@ -49,7 +51,7 @@ public class Win_StudyNursery_Item
         o.transform.Find("obj_think").GetComponent<Button>().onClick.AddListener(CloseThink);
         o.transform.Find("obj_speak").GetComponent<Button>().onClick.AddListener(CloseThink);
         IsShow = false;
-        if (UnityEngine.Random.Range(0, 1) >= 1)
+        if (UnityEngine.Random.Range(0, 2) >= 1)
         {
             DoRotae1();
         }
@@ -73,7 +75,7 @@ public class Win_StudyNursery_Item
     }
     void DoRotae1Complete()
     {
-        obj_bb.DOLocalMove(obj_bb.localPosition, time1 * 0.5f);
+        obj_bb.DOLocalMove(bbPos, time1 * 0.5f);
     }
     void DoRotae2()
     {
@@ -84,7 +86,7 @@ public class Win_StudyNursery_Item
     }
     void DoRotae2Complete()
     {
-        obj_bb.DOLocalMove(obj_bb.localPosition, time2 * 0.5f);
+        obj_bb.DOLocalMove(bbPos, time2 * 0.5f);
     }
 
     public void OpenThink(int id, Action action = null)

@@ -102,6 +102,26 @@ public class LessonTests
     }
 
     [Fact]
+    public void ASmallerLessonAfterABiggerOneStillHasItsEvents()
+    {
+        Classroom(2, 2);
+        foreach (int[] slots in new[] { new[] { 0, 1 }, new[] { 0 } })
+        {
+            Click("Win_Info/content/SubWin_Course/Bottom/obj_status/obj_status0");
+            foreach (int slot in slots)
+            {
+                Click(Slot(slot));
+            }
+            Simulation.Lines.Clear();
+            Click(PlayButton);
+            Wait(10);
+            Assert.Contains("[log] 学生全部回到座位", Simulation.Lines);
+            PlayOut();
+            Wait(10);
+        }
+    }
+
+    [Fact]
     public void AQuestionAnsweredRightPaysAndAWrongOneDoesNot()
     {
         Classroom(2, 2);

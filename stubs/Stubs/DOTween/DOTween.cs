@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): tweens that really move positions, rotations, scales, alphas
-// and floats over the simulated time of the engine stand-in, with easing, loops, ids, pausing,
-// killing and the onUpdate/onComplete callbacks. Only what the game calls.
+// and floats over the simulated time of the engine stand-in, with easing, loops, ids, killing
+// and the onUpdate/onComplete callbacks. Only what the game calls.
 using System;
 using System.Collections.Generic;
 using DG.Tweening.Core;
@@ -49,7 +49,6 @@ namespace DG.Tweening
         internal Ease ease = Ease.OutQuad;
         internal int loops = 1;
         internal LoopType loopType;
-        internal bool paused;
         internal bool killed;
         internal readonly Component target;
         readonly float duration;
@@ -138,7 +137,7 @@ namespace DG.Tweening
                 {
                     tweens.Remove(tween);
                 }
-                else if (!tween.paused)
+                else
                 {
                     bool running = false;
                     Simulation.Guard(() => running = tween.Update(dt));
@@ -154,21 +153,6 @@ namespace DG.Tweening
         {
             float from = 0;
             return Add(null, duration, () => from = getter(), p => setter(from + (endValue - from) * p));
-        }
-
-        /// <summary>Pauses every tween with this id; returns how many.</summary>
-        public static int Pause(object targetOrId)
-        {
-            int count = 0;
-            foreach (Tween tween in tweens)
-            {
-                if (Equals(tween.id, targetOrId) && !tween.paused)
-                {
-                    tween.paused = true;
-                    count++;
-                }
-            }
-            return count;
         }
 
         /// <summary>Stops for good every tween with this id or on this target; returns how many.</summary>
