@@ -301,8 +301,8 @@ public class Pop_StudentInfo : AWindow
         //属性面板赋值
         for (int i = 0; i < nowStudent.hexPro.Length; i++)
         {
-            // Each stat box is pushed from its current spot toward its matching anchor at distance
-            // num * 20, e.g. a stat of 3 lands 60 units out.
+            // Each stat box is placed toward its matching anchor at distance num * 20, e.g. a stat
+            // of 3 lands 60 units out.
             list_hex[i].SetMsg(list_hexPos[i], nowStudent.hexPro[i]);
         }
     }
@@ -411,13 +411,13 @@ public class Pop_StudentInfo : AWindow
         }
 
         /// <summary>
-        /// The box's own position is the start of the direction, so each call moves it relative to
-        /// where the previous call left it.
+        /// The direction runs from the chart's centre, where the boxes and anchors are laid out
+        /// around 0,0, to the anchor, whatever an earlier call left the box at.
         /// </summary>
         public void SetMsg(Transform transform, float num)
         {
             imgNum.SetNum(num.ToString());
-            Vector2 dir = (transform.localPosition - obj.localPosition).normalized;
+            Vector2 dir = transform.localPosition.normalized;
             obj.localPosition = dir * num * 20;
         }
 

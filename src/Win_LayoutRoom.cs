@@ -263,10 +263,8 @@ public class Win_LayoutRoom : AWindow
 					obj_unlock.localScale=Vector3.one;
 				}
 
-				// The name is set before isUes is updated, so it shows the state from the previous
-				// Show.
-				self.name = isUnlock ? isGet ? isUes ? "使用中" : "未使用" : "未获得" : "未解锁";
 				isUes = subIndex == index;
+				self.name = isUnlock ? isGet ? isUes ? "使用中" : "未使用" : "未获得" : "未解锁";
 				callback?.Invoke();
 			}
 

@@ -270,14 +270,18 @@ public class Win_StudentsList : AWindow
 
         for (int i = 0; i < row; i++)
         {
-            // Rows are only ever added and never removed, so a shorter list later leaves surplus
-            // rows as they were.
+            // Rows are only ever added and never removed; surplus ones are hidden below.
             if (i >= list_item.Count)
             {
                 GameObject obj = GameObject.Instantiate(this.template.gameObject, this.template.parent);
                 var msg = new Item(obj.transform, UpdateInfo);
                 list_item.Add(msg);
             }
+        }
+
+        foreach (var item in list_item)
+        {
+            item.Hide();
         }
 
         // The loop runs over the student count in DataManager, not over list, so both must have
