@@ -6,7 +6,7 @@ using BDFramework.UFlux;
 /// <summary>
 /// Offers a reward for watching an ad: type 0 is flyers, any other value is experience coins.
 /// </summary>
-[UIAttribute(16, "Windows/Pop_AD")]
+[UIAttribute((int)BDFramework.UI.WinEnum.Pop_AD, "Windows/Pop_AD")]
 public class Pop_AD : AWindow {
     [TransformPath("panel/txt_title")] Text txt_title;
     [TransformPath("panel/txt_info")] Text txt_info;

@@ -9,7 +9,7 @@ using BDFramework.UI;
 /// <summary>
 /// Shows the big picture of a newly gained student, flying from the tapped student to the centre.
 /// </summary>
-[UIAttribute(15, "Windows/Pop_GetStudent")]
+[UIAttribute((int)WinEnum.Pop_GetStudent, "Windows/Pop_GetStudent")]
 public class Pop_GetStudent : AWindow {
     [TransformPath("Plane")] Transform obj_plane;
     [TransformPath("Plane/img_man")] Image img_man;

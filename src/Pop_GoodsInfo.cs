@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// Shows a shop item: its bonus, the course level it needs, the price, and a button to unlock or
 /// use it.
 /// </summary>
-[UIAttribute(11, "Windows/Pop_GoodsInfo")]
+[UIAttribute((int)WinEnum.Pop_GoodsInfo, "Windows/Pop_GoodsInfo")]
 public class Pop_GoodsInfo : AWindow {
     [TransformPath("panel")] Transform win;
     [TransformPath("panel/img_icon")] Image img_icon;

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Opened on the Top layer by GetMsg. The canvas sorting order is forced to 500 on every refresh.
 /// </summary>
-[UI(17, "Windows/Pop_NewGuide")]
+[UI((int)WinEnum.Pop_NewGuide, "Windows/Pop_NewGuide")]
 public class Pop_NewGuide : AWindow
 {
     [TransformPath("panel")]

@@ -7,7 +7,7 @@ using BDFramework.ScreenView;
 using Game;
 using LitJson;
 
-[UI(1, "Windows/Pop_PrivacyAndProtocol")]
+[UI((int)WinEnum.Pop_PrivacyAndProtocol, "Windows/Pop_PrivacyAndProtocol")]
 public class Pop_PrivacyAndProtocol : AWindow
 {
     public Pop_PrivacyAndProtocol(string path) : base(path)

@@ -8,7 +8,7 @@ using BDFramework.Mgr;
 using BDFramework.ResourceMgr;
 using LitJson;
 
-[UI(13, "Windows/Pop_Question")]
+[UI((int)WinEnum.Pop_Question, "Windows/Pop_Question")]
 public class Pop_Question : AWindow
 {
     /// <summary>

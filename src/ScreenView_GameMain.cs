@@ -10,7 +10,7 @@ using BDFramework.UFlux;
 /// <summary>
 /// 进入游戏
 /// </summary>
-[ScreenView(1)]
+[ScreenView((int)Game.ScreenViewEnum.GameMain)]
 public class ScreenView_GameMain : IScreenView
 {
     /// <summary>

@@ -66,11 +66,11 @@ public class TaskManager : BDFramework.Mgr.ManagerBase<TaskManager, TimerAttribu
             else
             {
                 msg_pop_task.callbcak = () => { GoTo(); };
-                // Task types 1 to 5 pick a target window. Any other type keeps the gotoWin set by
+                // Each TaskType picks a target window. Any other type keeps the gotoWin set by
                 // an earlier task.
-                switch (task.task_type)
+                switch ((TaskType) task.task_type)
                 {
-                    case 1:
+                    case TaskType.Classroom:
                         // task_goods is read as [kind, goods id]. Only kind 1 leads to the
                         // classroom layout with that goods id.
                         if (task.task_goods[0] == 1)
@@ -79,16 +79,16 @@ public class TaskManager : BDFramework.Mgr.ManagerBase<TaskManager, TimerAttribu
                             goodsId = task.task_goods[1];
                         }
                         break;
-                    case 2:
+                    case TaskType.Student:
                         gotoWin = GotoWin.GameMain;
                         break;
-                    case 3:
+                    case TaskType.Study:
                         gotoWin = GotoWin.CourseClassroom;
                         break;
-                    case 4:
+                    case TaskType.SchoolLevel:
                         gotoWin = GotoWin.SchoolUpgrade_School;
                         break;
-                    case 5:
+                    case TaskType.CourseLevel:
                         gotoWin = GotoWin.SchoolUpgrade_Teach;
                         break;
                 }

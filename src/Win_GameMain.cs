@@ -15,7 +15,7 @@ using LitJson;
 /// <summary>
 /// 主界面
 /// </summary>
-[UIAttribute(2, "Windows/Win_GameMain")]
+[UIAttribute((int)WinEnum.Win_GameMain, "Windows/Win_GameMain")]
 public class Win_GameMain : AWindow
 {
     #region 组件

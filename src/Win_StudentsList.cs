@@ -12,7 +12,7 @@ using BDFramework.ResourceMgr;
 /// <summary>
 ///	学生列表
 /// </summary>
-[UIAttribute(8, "Windows/Win_StudentsList")]
+[UIAttribute((int)WinEnum.Win_StudentsList, "Windows/Win_StudentsList")]
 public class Win_StudentsList : AWindow
 {
     /// <summary> 跳转的窗口，用来加载不同的子页面 </summary>
