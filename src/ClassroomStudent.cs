@@ -328,8 +328,7 @@ public class ClassroomStudent
         {
             //留抗议：站着说话
             case 1:
-                string str = Tools.SpeakInfo(3);
-                Play_Speak(str);
+                Play_Speak(Tools.SpeakInfo(3));
                 break;
             //上厕所
             case 2:

@@ -53,7 +53,7 @@ using BDFramework;
                     playAdTime = DateTime.Now.AddDays(-1),
                     isShowGuide=true
                 };
-                BDebug.Log("数据初始化:" + JsonMapper.ToJson(Data).ToString());
+                BDebug.Log("数据初始化:" + JsonMapper.ToJson(Data));
             }
             else
             {
@@ -242,8 +242,7 @@ using BDFramework;
         public List<Student> GetAllStudent()
         {
             // A copy, so callers can change the list without touching the store.
-            List<Student> ls = new List<Student>(dic_students.Values);
-            return ls;
+            return new List<Student>(dic_students.Values);
         }
 
         public Student GetStudent(int id)

@@ -12,7 +12,7 @@ public class HotfixCheck
     {
         string json = LitJson.JsonMapper.ToJson(new testclass() { i = 2222 });
         LitJson.JsonMapper.ToObject<testclass>(json);
-        callback(json.ToString());
+        callback(json);
 
         int ji = 1;
         int finiu = ji + 1;

@@ -54,7 +54,7 @@ public class Man_GameMain {
 
         // Timer names carry the id, so each student needs a distinct id or its timers share a
         // name; the first bubble comes after a random 0 to 10 second delay.
-        ManagerBase<TimerManager, TimerAttribute>.Inst.Start("man_speak_" + id.ToString(), UnityEngine.Random.Range(0f, 10f), ShowSpeak, false, false);
+        TimerManager.Inst.Start("man_speak_" + id.ToString(), UnityEngine.Random.Range(0f, 10f), ShowSpeak, false, false);
     }
 
     public void Init(Transform parent, float posX, bool isTimerCreate) {
@@ -118,20 +118,20 @@ public class Man_GameMain {
         ShowSpeak();
         clickNum++;
         // clickNum is 1 after the increment, so any tap on an unhired student opens the pop-up.
-        if (clickNum > 0 && isGet == false) {
+        if (clickNum > 0 && !isGet) {
             Pop_StudentInfo.Msg msg = new Pop_StudentInfo.Msg() {
                 student = info,
                 isPay = true,
                 man = this
             };
-            ManagerBase<UIManager, UIAttribute>.Inst.SendMessage(WinEnum.Pop_StudentInfo, msg);
+            UIManager.Inst.SendMessage(WinEnum.Pop_StudentInfo, msg);
             clickNum = 0;
         }
         if (DataManager.Data.isShowGuide) {//显示新手引导
             Pop_NewGuide.SetType msg = new Pop_NewGuide.SetType() {
                 type = Pop_NewGuide.GuideType.Main_Three
             };
-            ManagerBase<UIManager, UIAttribute>.Inst.SendMessage(WinEnum.Pop_NewGuide, msg);
+            UIManager.Inst.SendMessage(WinEnum.Pop_NewGuide, msg);
         }
     }
 
@@ -142,7 +142,7 @@ public class Man_GameMain {
         obj_speak.DOScale(Vector3.one, 0.2f).SetEase(Ease.OutBack);
         // The integer overload of Random.Range leaves out the upper bound, so the bubble stays 2,
         // 3 or 4 seconds.
-        ManagerBase<TimerManager, TimerAttribute>.Inst.Start("man_closeSpeak" + id.ToString(), UnityEngine.Random.Range(2, 5), CloseSpeak, false, false);
+        TimerManager.Inst.Start("man_closeSpeak" + id.ToString(), UnityEngine.Random.Range(2, 5), CloseSpeak, false, false);
     }
 
     //关闭说话
@@ -151,7 +151,7 @@ public class Man_GameMain {
         txt_speak.text = "";
         if (!isEndMove) {
             // Integer range again: the next bubble comes after 2 to 9 seconds.
-            ManagerBase<TimerManager, TimerAttribute>.Inst.Start("man_speak_" + id.ToString(), UnityEngine.Random.Range(2, 10), ShowSpeak, false, false);
+            TimerManager.Inst.Start("man_speak_" + id.ToString(), UnityEngine.Random.Range(2, 10), ShowSpeak, false, false);
         }
     }
 
@@ -170,7 +170,7 @@ public class Man_GameMain {
         // Passes this transform so the reveal pop-up can grow out of the student's place on
         // screen.
         Pop_GetStudent.Msg msg = new Pop_GetStudent.Msg(info.imgId, self);
-        ManagerBase<UIManager, UIAttribute>.Inst.SendMessage(WinEnum.Pop_GetStudent, msg);
+        UIManager.Inst.SendMessage(WinEnum.Pop_GetStudent, msg);
     }
 
 }

@@ -40,7 +40,7 @@ public class Pop_AD : AWindow {
             txt_cdNum.text = "传单+Max";
             obj_cdNum.localScale = UnityEngine.Vector3.one;
         } else {//经验币
-            txt_jybNum.text = "+" + ManagerBase<ADManager, ADAttribute>.Inst.AwardJYBNum.ToString();
+            txt_jybNum.text = "+" + ADManager.Inst.AwardJYBNum.ToString();
             obj_jybNum.localScale = UnityEngine.Vector3.one;
         }
 
@@ -64,7 +64,7 @@ public class Pop_AD : AWindow {
     [ButtonOnclick("panel/btn", true)]
     void Btn() {
         // Reward and closing are left to ADManager; the window stays open until Msg_Close arrives.
-        ManagerBase<ADManager, ADAttribute>.Inst.PlayAd(type);
+        ADManager.Inst.PlayAd(type);
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ public class Pop_GetStudent : AWindow {
             Pop_NewGuide.SetType msg = new Pop_NewGuide.SetType() {
                 type = Pop_NewGuide.GuideType.Main_Four
             };
-            ManagerBase<UIManager, UIAttribute>.Inst.SendMessage(WinEnum.Pop_NewGuide, msg);
+            UIManager.Inst.SendMessage(WinEnum.Pop_NewGuide, msg);
         }
     }
 
@@ -35,7 +35,7 @@ public class Pop_GetStudent : AWindow {
     void OnMsg(Msg msg) {
         // Opening the window comes first so the panel can be placed and animated in the same
         // frame.
-        ManagerBase<UIManager, UIAttribute>.Inst.ShowWindow(WinEnum.Pop_GetStudent, null, UILayer.Bottom);
+        UIManager.Inst.ShowWindow(WinEnum.Pop_GetStudent, null, UILayer.Bottom);
         obj_plane.localScale = Vector3.zero;
         // Starts at the student's world position and then moves to the local origin, the centre of
         // the panel.
@@ -43,7 +43,7 @@ public class Pop_GetStudent : AWindow {
         img_man.sprite = BDFramework.ResourceMgr.BResources.Load<Sprite>(string.Format("img/man_da/img_big_nan_0{0}", msg.manId));
         obj_plane.DOScale(Vector3.one, 0.5f);
         obj_plane.DOLocalMove(Vector3.zero, 0.5f);
-        ManagerBase<MusicManager, MusicAttribute>.Inst.Play(ClipEnum.effects_GetStudent);
+        MusicManager.Inst.Play(ClipEnum.effects_GetStudent);
     }
 
 

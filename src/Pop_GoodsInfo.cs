@@ -60,7 +60,7 @@ public class Pop_GoodsInfo : AWindow {
         } else {
             list_item[1].Hide();
         }
-        Course course = ManagerBase<DataManager, DataAttribute>.Inst.GetCourse(msg.courseId);
+        Course course = DataManager.Inst.GetCourse(msg.courseId);
         // The requirement is dark when met and red when not; when met only the level number
         // carries the colour, otherwise the whole line.
         string color = course.level >= goods.limit ? "3b1813" : "ec5d45";
@@ -110,7 +110,7 @@ public class Pop_GoodsInfo : AWindow {
             Pop_NewGuide.SetType msg = new Pop_NewGuide.SetType() {
                 type = Pop_NewGuide.GuideType.CourseRoom_Three
             };
-            ManagerBase<UIManager, UIAttribute>.Inst.SendMessage(WinEnum.Pop_NewGuide, msg);
+            UIManager.Inst.SendMessage(WinEnum.Pop_NewGuide, msg);
         }
     }
 

@@ -104,10 +104,10 @@ public class SubWin_Fair_ZhaoMu : AWindow
         obj_manInfo.localScale = Vector3.one;
         // Reset to 0 first so the 2 second tween always scrolls the whole list, from 0 to 1, even
         // on a repeat match.
-        manInfoBar.GetComponent<Scrollbar>().value = 0;
+        manInfoBar.value = 0;
         DOTween.To(
-            () => manInfoBar.GetComponent<Scrollbar>().value,
-            x => manInfoBar.GetComponent<Scrollbar>().value = x, 
+            () => manInfoBar.value,
+            x => manInfoBar.value = x, 
             1, 2);
     }
     #endregion

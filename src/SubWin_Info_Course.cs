@@ -153,7 +153,7 @@ public class SubWin_Info_Course : AWindow
         // E.g. time 125 gives second 5 and min 2, shown as "2:5"; seconds are not zero-padded.
         float second = time % 60;//计算秒
         float min = (time - second) / 60;//计算分钟
-        txt_timer.text = string.Format("{0}{1}:{2}", "", min, second);
+        txt_timer.text = string.Format("{0}:{1}", min, second);
     }
     #endregion
 

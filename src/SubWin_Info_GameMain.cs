@@ -84,7 +84,7 @@ public class SubWin_Info_GameMain : AWindow
         UIManager.Inst.ShowWindow(WinEnum.Win_Map, null, UILayer.Bottom);
         EventTraceManager.Inst.Uploading("openMap",null);
         //enetr 新手引导窗口
-        if (DataManager.Data.isShowGuide == true)
+        if (DataManager.Data.isShowGuide)
         {
             Pop_NewGuide.SetType info = new Pop_NewGuide.SetType();
             info.type = Pop_NewGuide.GuideType.Map_One;
@@ -183,7 +183,7 @@ public class SubWin_Info_GameMain : AWindow
     private void OnMsg_Task(Msg_Task msg)
     {
         // The task button is hidden once tasks are finished.
-        obj_btn_task.gameObject.SetActive(msg.isEndTask == false);
+        obj_btn_task.gameObject.SetActive(!msg.isEndTask);
         // The two markers are opposites, so exactly one shows.
         obj_dui.gameObject.SetActive(msg.isShowRadPoint);
         obj_red.gameObject.SetActive(!msg.isShowRadPoint);

@@ -153,8 +153,7 @@ public class Win_CourseClassroom : AWindow
         //物品
         for (int i = 0; i < content_mapLayout.childCount; i++)
         {
-            int index = i;
-            Item mi = new Item(content_mapLayout.GetChild(i), index);
+            Item mi = new Item(content_mapLayout.GetChild(i), i);
             list_AllItem.Add(mi);
         }
         
@@ -169,9 +168,8 @@ public class Win_CourseClassroom : AWindow
         list_otherEventItems.Add(new OtherEventItem(obj_otherEventTemplate,0));
         for (int i = 1; i < maxOtherEventNum; i++)
         {
-            Transform t = Object.Instantiate(obj_otherEventTemplate, obj_otherEventTemplate.parent).transform;
-            int index = i;
-            list_otherEventItems.Add(new OtherEventItem(t,index));
+            Transform t = Object.Instantiate(obj_otherEventTemplate, obj_otherEventTemplate.parent);
+            list_otherEventItems.Add(new OtherEventItem(t,i));
         }
         // Seats come from list_unlockItem, so this must run before InitPlayGame resumes a lesson
         // that is already running.
@@ -566,8 +564,7 @@ public class Win_CourseClassroom : AWindow
             {
                 // When every pooled animation is busy, a new clone is added to the pool.
                 Transform o = Object.Instantiate(obj_chi,obj_chi.parent);
-                int index = i + 1;
-                Chi c = new Chi(o,index);
+                Chi c = new Chi(o,i + 1);
                 c.Play(msg.parent,msg.callback);
                 list_chi.Add(c);
                 break;

@@ -221,7 +221,7 @@ public class Win_GameMain : AWindow
             CreateMan(i,posX);
         }
         //允许时间定时产出
-        clickTimerStatus = (createNum < maxDesktopManNum ) ? true : false;
+        clickTimerStatus = createNum < maxDesktopManNum;
         if(clickTimerStatus)
         {
             BDebug.Log("距离下个小人创建时间：" + time);
@@ -256,7 +256,7 @@ public class Win_GameMain : AWindow
             CreateMan_timer();
         }
         TimerManager.Inst.Stop("CreateMan");
-        clickTimerStatus = (list_manTimer.Count < maxDesktopManNum ) ? true : false;
+        clickTimerStatus = list_manTimer.Count < maxDesktopManNum;
         if (clickTimerStatus)
         {
             TimerManager.Inst.Start("CreateMan", x, TimerCreateMan, false, false);
@@ -269,7 +269,7 @@ public class Win_GameMain : AWindow
     void TimerCreateMan()
     {
         CreateMan_timer();
-        clickTimerStatus = (list_manTimer.Count < maxDesktopManNum) ? true : false;
+        clickTimerStatus = list_manTimer.Count < maxDesktopManNum;
         if (clickTimerStatus)
         {
             BDebug.Log("计时器创建小人");
@@ -428,7 +428,7 @@ public class Win_GameMain : AWindow
             clickTimes++;
             if (clickTimes <= 3)
             {
-                obj_progress.gameObject.SetActive(clickTimes == 3 ? false : true);
+                obj_progress.gameObject.SetActive(clickTimes != 3);
                 listProgress[3 - clickTimes].transform.localScale = Vector3.zero;
             }
             if(clickTimes == 3 || DataManager.Data.isShowGuide)
@@ -472,7 +472,7 @@ public class Win_GameMain : AWindow
                 {
                     index = item;
                     Win_GameMain_Leaflet leaflet = list_flayer[index];
-                    bool isLeft = (type == 0) ? false : true;
+                    bool isLeft = type != 0;
                     leaflet.Init(startPosY, isLeft);
                     float animTime = UnityEngine.Random.Range(20f, 30f);
                     leaflet.Play(animTime, index);
@@ -484,7 +484,7 @@ public class Win_GameMain : AWindow
         }
 
         Win_GameMain_Leaflet flayer = list_flayer[index];
-        bool left = (type == 0) ? false : true;
+        bool left = type != 0;
         flayer.Init(startPosY, left);
         float moveTime = UnityEngine.Random.Range(8f, 12f);
         flayer.Play(moveTime, index);

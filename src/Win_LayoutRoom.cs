@@ -149,8 +149,7 @@ public class Win_LayoutRoom : AWindow
 			var _list = o.Find("list");
 			for(int i=0;i<_list.childCount;i++)
 			{
-				var _j = i;
-				list_subItems.Add(new SubItem(_j,_list.GetChild(i),SetSubStatus));
+				list_subItems.Add(new SubItem(i,_list.GetChild(i),SetSubStatus));
 			}
 			subIndex = -1;
 		}

@@ -63,8 +63,7 @@ public class Win_StudentInfo : AWindow
         for (int i = 0; i < 6; i++)
         {
             Transform o = GameObject.Instantiate(template.gameObject, template.parent).transform;
-            int index = i;
-            TalentItem item = new TalentItem(o, index);
+            TalentItem item = new TalentItem(o, i);
             list_talent.Add(item);
         }
         // The template is hidden only after it has been cloned, so the clones themselves stay
@@ -263,7 +262,7 @@ public class Win_StudentInfo : AWindow
             else
                 maxExp = 20;
             txt_exp.text = string.Format("{0}/{1}", exp.ToString("f0"), maxExp);
-            img_exp.fillAmount = exp * 1.0f / maxExp;
+            img_exp.fillAmount = exp / maxExp;
             // The level-up button becomes active only when the bar is exactly full; otherwise the
             // "off" button that shows the not-enough-exp tip is shown.
             if (img_exp.fillAmount == 1)

@@ -147,7 +147,7 @@ public class Win_StudyGarden : AWindow
     {
         int error = 0;
         bool isContion = false;
-        while (isContion == false)
+        while (!isContion)
         {
             int index = UnityEngine.Random.Range(0, list_item.Count);
             if (!list_item[index].IsShow)
