@@ -919,14 +919,14 @@ public class ClassroomStudent
         obj_texttag.localPosition = Vector3.up * 100;
 
         var anim = obj_texttag.DOLocalMoveY(150, 1);
-        anim.onComplete = EndTTexttag;
+        anim.onComplete = EndTexttag;
       
     }
 
     /// <summary>
     /// 1s后隐藏
     /// </summary>
-    void EndTTexttag()
+    void EndTexttag()
     {
         TimerManager.Inst.Start("calssroomStudent_TexttafAnim" + student.id, 1, () => { obj_texttag.localScale = Vector3.zero; });
     }

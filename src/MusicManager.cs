@@ -87,14 +87,14 @@ public class MusicManager : ManagerBase<MusicManager, MusicAttribute>
         }
     }
 
-    public AudioSource getAudioSource(SourceEnum scoure)
+    public AudioSource getAudioSource(SourceEnum sourceType)
     {
         AudioSource audio;
         foreach (var data in musicAudioSource)
         {
             // Reuses an idle source of the same type; otherwise a new one is made, so overlapping
             // sounds add sources that are never removed.
-            if (data.type == scoure && !data.source.isPlaying)
+            if (data.type == sourceType && !data.source.isPlaying)
             {
                 return data.source;
             }
@@ -103,7 +103,7 @@ public class MusicManager : ManagerBase<MusicManager, MusicAttribute>
         GameObject go = new GameObject();
         go.transform.SetParent(musicFather.transform);
         audio = go.AddComponent<AudioSource>();
-        musicAudioSource.Add(new AudioSourceInfo(audio, scoure));
+        musicAudioSource.Add(new AudioSourceInfo(audio, sourceType));
         return audio;
     }
 

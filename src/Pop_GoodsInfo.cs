@@ -80,7 +80,7 @@ public class Pop_GoodsInfo : AWindow {
         if (msg.isUnlock) {
             obj_unlock.gameObject.SetActive(!msg.isGet);
             if (msg.isGet) {
-                txt_equip.text = msg.isUes ? "使用中" : "使 用";
+                txt_equip.text = msg.isUse ? "使用中" : "使 用";
             } else {
                 txt_equip.text = "";
             }
@@ -127,13 +127,13 @@ public class Pop_GoodsInfo : AWindow {
         public int courseId { get; private set; }
         public Goods goods { get; private set; }
         public bool isUnlock { get; private set; }
-        public bool isUes { get; private set; }
+        public bool isUse { get; private set; }
         public bool isGet { get; private set; }
-        public Msg(Goods goods, bool isUnlock, bool isGet, bool isUes, Action callback, int courseId = -1) {
+        public Msg(Goods goods, bool isUnlock, bool isGet, bool isUse, Action callback, int courseId = -1) {
             this.goods = goods;
             this.isUnlock = isUnlock;
             this.isGet = isGet;
-            this.isUes = isUes;
+            this.isUse = isUse;
             this.callback = callback;
             this.courseId = courseId;
         }

@@ -209,7 +209,7 @@ public class Pop_NewGuide : AWindow
                 // task UI for the classroom window is shown afterwards.
                 DataManager.Inst.SetIsShowGuide(false);
                 Close();//关闭
-                TaskManager.Inst.ShowTaksUI(WinEnum.Win_CourseClassroom);
+                TaskManager.Inst.ShowTaskUI(WinEnum.Win_CourseClassroom);
                 break;
             case GuideType.LayoutRoom_Two:
                 current_type = GuideType.CourseRoom_Three;
@@ -290,9 +290,9 @@ public class Pop_NewGuide : AWindow
                 mask.gameObject.SetActive(true);
                 describe_box.gameObject.SetActive(false);
                 hand_main_two.gameObject.SetActive(true);
-                Image main_two_circal = hand_main_two.Find("img_circal").GetComponent<Image>();
+                Image main_two_circle = hand_main_two.Find("img_circal").GetComponent<Image>();
                 Image main_two_hand = hand_main_two.Find("img_hand").GetComponent<Image>();
-                setImageAnimate(main_two_circal, main_two_hand);
+                setImageAnimate(main_two_circle, main_two_hand);
                 break;
             case GuideType.Main_Six:
                 mask.gameObject.SetActive(true);

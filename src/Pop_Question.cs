@@ -192,7 +192,7 @@ public class Pop_Question : AWindow
             this.self.SetActive(false);
         }
 
-        public void Claer()
+        public void Clear()
         {
             this.btn.onClick.RemoveAllListeners();
         }

@@ -290,8 +290,8 @@ public class Pop_StudentInfo : AWindow
             if (i < nowStudent.talent.Count)
             {
                 //读取天赋
-                int taltIndex = nowStudent.talent[i];
-                list_tf[i].SetMsg(Const.tf_Arr[taltIndex][1], Const.tf_Arr[taltIndex][2]);
+                int talentIndex = nowStudent.talent[i];
+                list_tf[i].SetMsg(Const.tf_Arr[talentIndex][1], Const.tf_Arr[talentIndex][2]);
             }
             else
             {
@@ -313,7 +313,7 @@ public class Pop_StudentInfo : AWindow
     /// Entry point for the popup: shows the window first, then fills it from the message.
     /// </summary>
     [UIMessageListener]
-    void OntMsg(Msg msg)
+    void OnMsg(Msg msg)
     {
         //打开界面
         UIManager.Inst.ShowWindow(WinEnum.Pop_StudentInfo);

@@ -16,7 +16,7 @@ public class Pop_Task : AWindow
         /// Run on the action button; the button text changes with isComplete but the popup itself
         /// does not close.
         /// </summary>
-        public System.Action callbcak;
+        public System.Action callback;
         public bool isComplete;
         public bool isClose;
         public string msg;
@@ -34,7 +34,7 @@ public class Pop_Task : AWindow
 
     bool isShow;
 
-    System.Action callbcak;
+    System.Action callback;
 
     public Pop_Task(string path) : base(path)
     {
@@ -65,7 +65,7 @@ public class Pop_Task : AWindow
     [ButtonOnclick("panel/btn")]
     void btn()
     {
-        callbcak?.Invoke();
+        callback?.Invoke();
     }
 
     [UIMessageListener]
@@ -82,7 +82,7 @@ public class Pop_Task : AWindow
             UIManager.Inst.ShowWindow(BDFramework.UI.WinEnum.Pop_Task);
         }
 
-        callbcak = msg.callbcak;
+        callback = msg.callback;
 
         txt_btnName.text = msg.isComplete ? "领取" : "前往";
         // Only reward[1] is shown, so reward must hold at least two entries.

@@ -46,7 +46,7 @@ public class SubWin_Info_Course : AWindow
     [TransformPath("Bottom/btn_play")]
     private Transform obj_btnPlay;
     [TransformPath("Bottom/btn_play/img_bg/txt_sutdentNum")]
-    private Text txt_sutdentNum;
+    private Text txt_studentNum;
     #endregion
     //当前窗口
     private WinEnum nowWin;
@@ -126,18 +126,18 @@ public class SubWin_Info_Course : AWindow
     //更新学生数量
     private void UpdateInfo_StudentNum(string info)
     {
-        txt_sutdentNum.text = info;
+        txt_studentNum.text = info;
         // isPlay is true from the grow tween until EndAnim starts the shrink back.
         isPlay = true;
-        txt_sutdentNum.transform.DOLocalMoveY(50, 0.3f);
+        txt_studentNum.transform.DOLocalMoveY(50, 0.3f);
         // Moves up 50 and doubles in size over 0.3 s, then EndAnim returns it over another 0.3 s.
-        txt_sutdentNum.transform.DOScale(Vector3.one * 2, 0.3f).onComplete = EndAnim;
+        txt_studentNum.transform.DOScale(Vector3.one * 2, 0.3f).onComplete = EndAnim;
     }
     private void EndAnim()
     {
         isPlay = false;
-        txt_sutdentNum.transform.DOLocalMoveY(0, 0.3f);
-        txt_sutdentNum.transform.DOScale(Vector3.one, 0.3f);
+        txt_studentNum.transform.DOLocalMoveY(0, 0.3f);
+        txt_studentNum.transform.DOScale(Vector3.one, 0.3f);
     }
     private void SetTimer()
     {

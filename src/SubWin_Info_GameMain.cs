@@ -22,7 +22,7 @@ public class SubWin_Info_GameMain : AWindow
     public class Msg_Task : UIMsgData
     {
         public bool isEndTask;
-        public bool isShowRadPoint;
+        public bool isShowRedPoint;
     }
 
     public class Msg_Ad : UIMsgData
@@ -144,7 +144,7 @@ public class SubWin_Info_GameMain : AWindow
     [ButtonOnclick("Right/btn_task", true)]
     private void btn_task()
     {
-        TaskManager.Inst.ShowTaksUI(nowWin);
+        TaskManager.Inst.ShowTaskUI(nowWin);
     }
 
     [ButtonOnclick("Right/btn_ad", true)]
@@ -185,8 +185,8 @@ public class SubWin_Info_GameMain : AWindow
         // The task button is hidden once tasks are finished.
         obj_btn_task.gameObject.SetActive(!msg.isEndTask);
         // The two markers are opposites, so exactly one shows.
-        obj_dui.gameObject.SetActive(msg.isShowRadPoint);
-        obj_red.gameObject.SetActive(!msg.isShowRadPoint);
+        obj_dui.gameObject.SetActive(msg.isShowRedPoint);
+        obj_red.gameObject.SetActive(!msg.isShowRedPoint);
     }
 
     [UIMessageListener]

@@ -24,7 +24,7 @@ public class TaskManager : BDFramework.Mgr.ManagerBase<TaskManager, TimerAttribu
 
 
     /// <summary>
-    /// ShowTaksUI sets these while a task is unfinished, and GoTo reads them when the popup button
+    /// ShowTaskUI sets these while a task is unfinished, and GoTo reads them when the popup button
     /// is pressed.
     /// </summary>
     private GotoWin gotoWin;
@@ -42,7 +42,7 @@ public class TaskManager : BDFramework.Mgr.ManagerBase<TaskManager, TimerAttribu
     /// <summary>
     /// Closes Pop_Task once the chain has ended. CompleteAll has already told Win_Info about the end.
     /// </summary>
-    public void ShowTaksUI( BDFramework.UI.WinEnum nowWin )
+    public void ShowTaskUI( BDFramework.UI.WinEnum nowWin )
     {
         this.nowWin = nowWin;
         if (CompleteAll())
@@ -61,11 +61,11 @@ public class TaskManager : BDFramework.Mgr.ManagerBase<TaskManager, TimerAttribu
 
             if (msg_pop_task.isComplete)
             {
-                msg_pop_task.callbcak = () => { GetReward(); };
+                msg_pop_task.callback = () => { GetReward(); };
             }
             else
             {
-                msg_pop_task.callbcak = () => { GoTo(); };
+                msg_pop_task.callback = () => { GoTo(); };
                 // Each TaskType picks a target window. Any other type keeps the gotoWin set by
                 // an earlier task.
                 switch ((TaskType) task.task_type)
@@ -112,7 +112,7 @@ public class TaskManager : BDFramework.Mgr.ManagerBase<TaskManager, TimerAttribu
             .Where($"Id = {taskId}")
             .From<cfg_guidetask>("*");
 
-        // Advances before calling ShowTaksUI again, so the popup shows the next task, or closes
+        // Advances before calling ShowTaskUI again, so the popup shows the next task, or closes
         // after the last one.
         DataManager.Data.taskId++;
 
@@ -127,7 +127,7 @@ public class TaskManager : BDFramework.Mgr.ManagerBase<TaskManager, TimerAttribu
         // Reset before the next task is shown, so that a following Study task counts from zero.
         DataManager.Data.studyNum = 0;
 
-        ShowTaksUI(nowWin);
+        ShowTaskUI(nowWin);
         Pop_Tips.Msg msg = new Pop_Tips.Msg();
         msg.type = 1;
         msg.msg = $"<color=#267B1D>+{task.task_reward[1]}</color>";
@@ -158,7 +158,7 @@ public class TaskManager : BDFramework.Mgr.ManagerBase<TaskManager, TimerAttribu
             case GotoWin.SchoolUpgrade_School:
             case GotoWin.SchoolUpgrade_Teach:
                 msg_info.nowWin = BDFramework.UI.WinEnum.Win_School_Upgrade;
-                // Win_Info returns to the window that ShowTaksUI was called from.
+                // Win_Info returns to the window that ShowTaskUI was called from.
                 msg_info.returnWin = nowWin;
                 UIManager.Inst.ShowWindow(BDFramework.UI.WinEnum.Win_School_Upgrade);
                 // Tab index 0 is School and 1 is Teach.

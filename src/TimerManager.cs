@@ -46,7 +46,7 @@ public class TimerManager : ManagerBase<TimerManager, TimerAttribute>
         private bool      isStop = false;
         private bool      isLoop;
         private bool      isLog;
-        private IEnumerator itemr;
+        private IEnumerator routine;
         
         public void Init(string id, float time, Action callback, bool isLoop, bool isLog)
         {
@@ -57,15 +57,15 @@ public class TimerManager : ManagerBase<TimerManager, TimerAttribute>
             this.time   = time;
             this.callback = callback;
             this.isLog    = isLog;
-            this.itemr    = IUpdate();
-            BDLauncher.Inst.StartCoroutine(itemr);
+            this.routine    = IUpdate();
+            BDLauncher.Inst.StartCoroutine(routine);
         }
 
         public void Stop()
         {
             // This stops only the first pass, because later passes are started through
             // IEnumeratorTool. Those passes end through isStop.
-            BDLauncher.Inst.StopCoroutine(itemr);
+            BDLauncher.Inst.StopCoroutine(routine);
             isStop = true;
         }
 

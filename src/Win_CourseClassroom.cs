@@ -465,12 +465,12 @@ public class Win_CourseClassroom : AWindow
         // Only the first pooled objects hold this lesson's students.
         int count = DataManager.Inst.GetCourse(CourseType.Classroom).studentList.Count;
         int playCount = 0;
-        List<int> indexs = new List<int>();
+        List<int> indexes = new List<int>();
         for (int i = 0; i < count; i++)
         {
             if(!list_studentItem[i].GetEventStatus())
             {
-                indexs.Add(i);
+                indexes.Add(i);
             }
             else
             {
@@ -480,9 +480,9 @@ public class Win_CourseClassroom : AWindow
         
         // This caps concurrent events at count / 3 + 1. With 7 students, a new event starts only
         // while fewer than 3 are busy.
-        if (playCount < count / 3 + 1 && indexs.Count > 0)
+        if (playCount < count / 3 + 1 && indexes.Count > 0)
         {
-            int num2 = indexs[UnityEngine.Random.Range(0, indexs.Count)];
+            int num2 = indexes[UnityEngine.Random.Range(0, indexes.Count)];
             list_studentItem[num2].Event(eventData);
         }
         else
@@ -1062,10 +1062,10 @@ public class Win_CourseClassroom : AWindow
             obj_texttag.localScale = Vector3.one;
             obj_texttag.localPosition = Vector3.up * 100;
             var tween = obj_texttag.DOLocalMoveY(150, 1);
-            tween.onComplete += EndTTexttag;
+            tween.onComplete += EndTexttag;
         }
 
-        void EndTTexttag()
+        void EndTexttag()
         {
             // The timer key includes the index so that rewards clicked close together do not
             // replace each other's timer.

@@ -32,7 +32,7 @@ public class Win_CourseNursery : AWindow
     int mapManStartIndex = 40;
     List<Win_Map_Man> copyManList = new List<Win_Map_Man>();
 
-    Vector3 bronPos = new Vector3(0, 680, 0);
+    Vector3 bornPos = new Vector3(0, 680, 0);
     Vector3 doorInRoom = new Vector3(0, 485, 0);
     public Dictionary<int, float[]> allMoveTime = new Dictionary<int, float[]>();
     public Dictionary<int, List<Vector3>> allPosPath = new Dictionary<int, List<Vector3>>();
@@ -56,7 +56,7 @@ public class Win_CourseNursery : AWindow
         base.Init();
 
         list_item = new List<Win_StudyNursery_Item>();
-        // One item per child of content, in hierarchy order; Randon and FixThink pick items by
+        // One item per child of content, in hierarchy order; RandomThink and FixThink pick items by
         // their index in this list.
         for (int i = 0; i < content.childCount; i++)
         {
@@ -102,7 +102,7 @@ public class Win_CourseNursery : AWindow
     void endMoveAnimation(int index)
     {
         // The key becomes "StudyNursery_think", so only one such loop exists per key.
-        TimerManager.Inst.Loop(this.winName + "_think", 5, Randon, true);
+        TimerManager.Inst.Loop(this.winName + "_think", 5, RandomThink, true);
 
         FixThink();
     }
@@ -147,7 +147,7 @@ public class Win_CourseNursery : AWindow
     /// Tries to start three bubbles on items not showing. The attempt counter stops the loop after
     /// about 100 picks, so a list with too few free items cannot spin forever.
     /// </summary>
-    void Randon()
+    void RandomThink()
     {
         int count = 3;
         int num = 0;

@@ -51,8 +51,8 @@ public class Win_GameMain : AWindow
     System.DateTime lastClickTime;     //最后点击招生券的时间
     int clickTimes = 0;                 //招生券点击连续次数
 
-    List<Transform> list_flayersParent;
-    List<Win_GameMain_Leaflet> list_flayer;
+    List<Transform> list_flyersParent;
+    List<Win_GameMain_Leaflet> list_flyer;
     List<Image> listProgress;
     List<int> listLeafletNums;
 
@@ -92,19 +92,19 @@ public class Win_GameMain : AWindow
 
         #region 传单
         //初始化传单容器
-        list_flayersParent = new List<Transform>();
+        list_flyersParent = new List<Transform>();
         for (int i = Flyers.childCount - 1; i >= 0; i--)
         {
-            list_flayersParent.Add(Flyers.GetChild(i));
+            list_flyersParent.Add(Flyers.GetChild(i));
         }
 
         //加载传单
-        list_flayer = new List<Win_GameMain_Leaflet>();
-        for (int i = 0; i < list_flayersParent.Count; i++)
+        list_flyer = new List<Win_GameMain_Leaflet>();
+        for (int i = 0; i < list_flyersParent.Count; i++)
         {
-            Transform tar_parent = list_flayersParent[i];
-            Win_GameMain_Leaflet flayer = new Win_GameMain_Leaflet(GameObject.Instantiate(BResources.Load<GameObject>("Windows/Win_GameMain_Leaflet")), tar_parent);
-            list_flayer.Add(flayer);
+            Transform tar_parent = list_flyersParent[i];
+            Win_GameMain_Leaflet flyer = new Win_GameMain_Leaflet(GameObject.Instantiate(BResources.Load<GameObject>("Windows/Win_GameMain_Leaflet")), tar_parent);
+            list_flyer.Add(flyer);
         }
 
         listProgress = new List<Image>();
@@ -392,10 +392,10 @@ public class Win_GameMain : AWindow
         }
         //生成天赋信息
         as_student_data.talent = new List<int>();
-        int[] indexs = Tools.GetMaxIndex(as_student_data.hexPro, studentSkillData.talent_num);
+        int[] indexes = Tools.GetMaxIndex(as_student_data.hexPro, studentSkillData.talent_num);
         for (int i = 0; i < studentSkillData.talent_num; i++)
         {
-            as_student_data.talent.Add(indexs[i]);
+            as_student_data.talent.Add(indexes[i]);
         }
         //生成语音信息
         List<cfg_talk> talkData = SqliteHelper.DB.GetTableRuntime().Where("talk_type = " + 11).FromAll<cfg_talk>("*");
@@ -444,7 +444,7 @@ public class Win_GameMain : AWindow
                 }
                 clickTimes = 0;
                 var type = Random.Range(0, 12);
-                CreateFlayer(type);
+                CreateFlyer(type);
             }
         }
         else
@@ -457,9 +457,9 @@ public class Win_GameMain : AWindow
         }
     }
 
-    void CreateFlayer(float type)
+    void CreateFlyer(float type)
     {
-        int index = UnityEngine.Random.Range(0, list_flayersParent.Count);
+        int index = UnityEngine.Random.Range(0, list_flyersParent.Count);
 
         int[] seqs = Enumerable.Range(0, 35).ToArray();
         float startPosY = flyer_p.position.y;
@@ -471,7 +471,7 @@ public class Win_GameMain : AWindow
                 if (!listLeafletNums.Contains(item))
                 {
                     index = item;
-                    Win_GameMain_Leaflet leaflet = list_flayer[index];
+                    Win_GameMain_Leaflet leaflet = list_flyer[index];
                     bool isLeft = type != 0;
                     leaflet.Init(startPosY, isLeft);
                     float animTime = UnityEngine.Random.Range(20f, 30f);
@@ -483,11 +483,11 @@ public class Win_GameMain : AWindow
             }
         }
 
-        Win_GameMain_Leaflet flayer = list_flayer[index];
+        Win_GameMain_Leaflet flyer = list_flyer[index];
         bool left = type != 0;
-        flayer.Init(startPosY, left);
+        flyer.Init(startPosY, left);
         float moveTime = UnityEngine.Random.Range(8f, 12f);
-        flayer.Play(moveTime, index);
+        flyer.Play(moveTime, index);
         BDebug.Log("点击了招生券" + index);
         listLeafletNums.Add(index);
     }

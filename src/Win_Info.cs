@@ -228,7 +228,7 @@ public class Win_Info : AWindow
 	private void OnMsg_Task(Msg_Task msg)
 	{
 		var win_Info_GameMain_Task = new SubWin_Info_GameMain.Msg_Task();
-		win_Info_GameMain_Task.isShowRadPoint=msg.isShowRedPoint;
+		win_Info_GameMain_Task.isShowRedPoint=msg.isShowRedPoint;
 		win_Info_GameMain_Task.isEndTask=msg.isEndTask;
 		GetSubWindow<SubWin_Info_GameMain>().SendMessage(win_Info_GameMain_Task);
 	}
@@ -236,8 +236,8 @@ public class Win_Info : AWindow
 	[UIMessageListener]
 	private void OnMsg_Ad(Msg_Ad msg)
 	{
-		var win_InfoGameMai_Ad = new SubWin_Info_GameMain.Msg_Ad(msg.isShowBtn);
-		GetSubWindow<SubWin_Info_GameMain>().SendMessage(win_InfoGameMai_Ad);
+		var win_Info_GameMain_Ad = new SubWin_Info_GameMain.Msg_Ad(msg.isShowBtn);
+		GetSubWindow<SubWin_Info_GameMain>().SendMessage(win_Info_GameMain_Ad);
 	}
 	
 	[UIMessageListener]

@@ -199,7 +199,7 @@ public class Win_LayoutRoom : AWindow
 			private Goods goods;
 			private bool isUnlock;
 			private bool isGet;
-			private bool isUes;
+			private bool isUse;
 			private Action callback;
 			private int index;
 			private int item_index;
@@ -262,8 +262,8 @@ public class Win_LayoutRoom : AWindow
 					obj_unlock.localScale=Vector3.one;
 				}
 
-				isUes = subIndex == index;
-				self.name = isUnlock ? isGet ? isUes ? "使用中" : "未使用" : "未获得" : "未解锁";
+				isUse = subIndex == index;
+				self.name = isUnlock ? isGet ? isUse ? "使用中" : "未使用" : "未获得" : "未解锁";
 				callback?.Invoke();
 			}
 
@@ -279,7 +279,7 @@ public class Win_LayoutRoom : AWindow
 				// other clicks are ignored until the guide ends.
 				if (index==0&& item_index==0&& DataManager.Data.isShowGuide)
 				{
-					Pop_GoodsInfo.Msg _msg = new Pop_GoodsInfo.Msg(goods, isUnlock, isGet, isUes, Callback, tarCourse.id);
+					Pop_GoodsInfo.Msg _msg = new Pop_GoodsInfo.Msg(goods, isUnlock, isGet, isUse, Callback, tarCourse.id);
 			
 					UIManager.Inst.ShowWindow(WinEnum.Pop_GoodsInfo, _msg, UILayer.Center);
 					if (DataManager.Data.isShowGuide)
@@ -292,7 +292,7 @@ public class Win_LayoutRoom : AWindow
 					}
 				}else if(!DataManager.Data.isShowGuide)
 				{
-					Pop_GoodsInfo.Msg _msg = new Pop_GoodsInfo.Msg(goods, isUnlock, isGet, isUes, Callback, tarCourse.id);
+					Pop_GoodsInfo.Msg _msg = new Pop_GoodsInfo.Msg(goods, isUnlock, isGet, isUse, Callback, tarCourse.id);
 			
 					UIManager.Inst.ShowWindow(WinEnum.Pop_GoodsInfo, _msg, UILayer.Center);
 				}

@@ -182,7 +182,7 @@ public class Win_StudentInfo : AWindow
         Image img_exp;
 
         List<Transform> list_anim;
-        int anumIndex;
+        int animIndex;
         int index;
 
         Student student;
@@ -301,23 +301,23 @@ public class Win_StudentInfo : AWindow
 
         void Play()
         {
-            anumIndex = 0;
+            animIndex = 0;
             AnimLvUp();
         }
 
         void AnimLvUp()
         {
-            if (anumIndex >= list_anim.Count)
+            if (animIndex >= list_anim.Count)
             {
                 list_anim[list_anim.Count - 1].localScale = Vector3.zero;
                 return;
             }
-            list_anim[anumIndex].localScale = Vector3.one;
+            list_anim[animIndex].localScale = Vector3.one;
             // Each step shows one level-up frame and hides the one before it, wrapping to the last
             // frame when at the first.
-            int lastIndex = (anumIndex == 0) ? list_anim.Count - 1 : anumIndex - 1;
+            int lastIndex = (animIndex == 0) ? list_anim.Count - 1 : animIndex - 1;
             list_anim[lastIndex].localScale = Vector3.zero;
-            anumIndex++;
+            animIndex++;
             // DOScale to a scale the object already has is used only as a 0.1-second timer that
             // chains the next frame.
             self.DOScale(Vector3.one, 0.1f).onComplete = AnimLvUp;

@@ -40,7 +40,7 @@ public class Win_StudyGarden : AWindow
 
     private List<Win_Map_Man> copyManList = new List<Win_Map_Man>(); //有学习动画的的学生列表
 
-    private Vector3 bronPos = new Vector3(0, 635, 0);//Y635
+    private Vector3 bornPos = new Vector3(0, 635, 0);//Y635
     private Vector3 doorInRoom = new Vector3(0, 485, 0);//Y485
     private Vector3[] rowPos = new Vector3[]
     {
@@ -95,7 +95,7 @@ public class Win_StudyGarden : AWindow
     {
 
         // Every 5 seconds up to three idle figures are picked to show a bubble.
-        TimerManager.Inst.Loop(winName + "_think", 5, Randon, true);
+        TimerManager.Inst.Loop(winName + "_think", 5, RandomThink, true);
 
 
         // The fixed bubble starts once right away; after it closes, FixThink1 schedules the next
@@ -106,11 +106,11 @@ public class Win_StudyGarden : AWindow
     /// <summary>
     /// 随机触发1~3
     /// </summary>
-    private void Randon()
+    private void RandomThink()
     {
         int num = 3;//一块儿说几个话
         int i = 0;
-        int idemTry = 0;//错误次数
+        int tryCount = 0;//错误次数
         while (i < num)
         {
             // The same index can be drawn twice before its timer fires; the earlier timer is
@@ -128,10 +128,10 @@ public class Win_StudyGarden : AWindow
                  }, false);
             }
 
-            idemTry++;
+            tryCount++;
             // The try cap stops the loop when fewer than three figures are idle; without it the
             // loop would never end.
-            if (idemTry > 100)
+            if (tryCount > 100)
             {
                 BDebug.Log("Error");
                 return;
@@ -146,14 +146,14 @@ public class Win_StudyGarden : AWindow
     void FixThink()
     {
         int error = 0;
-        bool isContion = false;
-        while (!isContion)
+        bool isFound = false;
+        while (!isFound)
         {
             int index = UnityEngine.Random.Range(0, list_item.Count);
             if (!list_item[index].IsShow)
             {
                 isShowFixThink = true;
-                isContion = true;
+                isFound = true;
                 //教育经费
                 list_item[index].OpenThink(0, FixThink1);
             }

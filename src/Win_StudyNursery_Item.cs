@@ -53,38 +53,38 @@ public class Win_StudyNursery_Item
         IsShow = false;
         if (UnityEngine.Random.Range(0, 2) >= 1)
         {
-            DoRotae1();
+            DoRotate1();
         }
         else
         {
-            DoRotae2();
+            DoRotate2();
         }
 
 
     }
 
 
-    void DoRotae1()
+    void DoRotate1()
     {
         time1 = UnityEngine.Random.Range(1f, 2f);
         float a = UnityEngine.Random.Range(0f, 3f);
-        obj_bb.DOLocalMove(new Vector2(obj_bb.localPosition.x + a, obj_bb.localPosition.y + a), time1 * 0.5f).onComplete = DoRotae1Complete;
-        // DoRotae1 and DoRotae2 start each other when their rotation ends, so the wobble never
+        obj_bb.DOLocalMove(new Vector2(obj_bb.localPosition.x + a, obj_bb.localPosition.y + a), time1 * 0.5f).onComplete = DoRotate1Complete;
+        // DoRotate1 and DoRotate2 start each other when their rotation ends, so the wobble never
         // stops. Each step tilts 4 to 8 degrees over 1 to 2 seconds.
-        obj_bb.DORotate(Vector3.forward * UnityEngine.Random.Range(4f, 8f), time1).onComplete = DoRotae2;
+        obj_bb.DORotate(Vector3.forward * UnityEngine.Random.Range(4f, 8f), time1).onComplete = DoRotate2;
     }
-    void DoRotae1Complete()
+    void DoRotate1Complete()
     {
         obj_bb.DOLocalMove(bbPos, time1 * 0.5f);
     }
-    void DoRotae2()
+    void DoRotate2()
     {
         time2 = UnityEngine.Random.Range(1f, 2f);
         float a = UnityEngine.Random.Range(0f, 3f);
-        obj_bb.DOLocalMove(new Vector2(obj_bb.localPosition.x - a, obj_bb.localPosition.y - a), time2 * 0.5f).onComplete = DoRotae2Complete;
-        obj_bb.DORotate(Vector3.back * UnityEngine.Random.Range(4f, 8f), time2).onComplete = DoRotae1;
+        obj_bb.DOLocalMove(new Vector2(obj_bb.localPosition.x - a, obj_bb.localPosition.y - a), time2 * 0.5f).onComplete = DoRotate2Complete;
+        obj_bb.DORotate(Vector3.back * UnityEngine.Random.Range(4f, 8f), time2).onComplete = DoRotate1;
     }
-    void DoRotae2Complete()
+    void DoRotate2Complete()
     {
         obj_bb.DOLocalMove(bbPos, time2 * 0.5f);
     }
