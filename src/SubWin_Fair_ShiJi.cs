@@ -48,12 +48,12 @@ public class SubWin_Fair_ShiJi : AWindow
         {
             img_man.sprite = BResources.Load<Sprite>($"img/man/img_nan_0{Random.Range(1, 7)}_cm");
             //判断左右
-            int add = (Random.Range(0f, 1f) > 0.5f) ? 1 : -1;
+            int dir = (Random.Range(0f, 1f) > 0.5f) ? 1 : -1;
             // Starts off one side at x = ±697 and ends on the opposite side, at a random height.
-            var begin = new Vector3(697 * add, Random.Range(-128f, 144f), 0);
-            var end = new Vector3(697 * -add, Random.Range(-128f, 144f), 0);
+            var begin = new Vector3(697 * dir, Random.Range(-128f, 144f), 0);
+            var end = new Vector3(697 * -dir, Random.Range(-128f, 144f), 0);
             // The x scale sign mirrors the sprite so it faces the way it walks.
-            obj.transform.localScale = new Vector3(add, 1, 1);
+            obj.transform.localScale = new Vector3(dir, 1, 1);
             obj.transform.localPosition = begin;
             float spend = Random.Range(25f, 35f);
             moveAnim = obj.transform.DOLocalMove(end, spend);

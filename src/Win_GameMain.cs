@@ -28,7 +28,7 @@ public class Win_GameMain : AWindow
     [TransformPath("Centre/Men/img_left")] Transform img_left;
     [TransformPath("Centre/Men/img_right")] Transform img_right;
 
-    [TransformPath("Centre/obj_zsc/img/txt_num")] Text txt_studentNum;
+    [TransformPath("Centre/obj_zsc/img/txt_num")] Text txt_leafletNum;
     [TransformPath("Centre/obj_speak/Text")] Text txt_speak;
     [TransformPath("Centre/obj_zsc/man")] Transform man;
     [TransformPath("Centre/flyer_p")] Transform flyer_p;
@@ -170,7 +170,7 @@ public class Win_GameMain : AWindow
 
     void UpdateMsg()
     {
-        txt_studentNum.text = string.Format("{0}/50", DataManager.Data.leafletTimes);
+        txt_leafletNum.text = string.Format("{0}/50", DataManager.Data.leafletTimes);
     }
 
     #region 按钮逻辑
@@ -247,7 +247,7 @@ public class Win_GameMain : AWindow
         BDebug.Log("GameMain：游戏暂停");
         int offTime = Tools.DateDiffSeconds(DataManager.Data.offlineTime);
         int newCreateNum = offTime / timeCreateMan;
-        int x = timeCreateMan - offTime % timeCreateMan;
+        int time = timeCreateMan - offTime % timeCreateMan;
         newCreateNum = Mathf.Min(list_manTimer.Count + newCreateNum, maxDesktopManNum) - list_manTimer.Count;
         BDebug.Log("距离上次登录时间差：" + offTime + "   添加的小人数量：" + newCreateNum);
         //差值补足小人
@@ -259,7 +259,7 @@ public class Win_GameMain : AWindow
         clickTimerStatus = list_manTimer.Count < maxDesktopManNum;
         if (clickTimerStatus)
         {
-            TimerManager.Inst.Start("CreateMan", x, TimerCreateMan, false, false);
+            TimerManager.Inst.Start("CreateMan", time, TimerCreateMan, false, false);
         }
     }
 
@@ -314,13 +314,13 @@ public class Win_GameMain : AWindow
             hexStr += student.hexPro[j].ToString() + " " + student.level[j].ToString() + " \n";
         }
 
-        string tale = "count :" + student.talent.Count.ToString() + "\n";
+        string talentStr = "count :" + student.talent.Count.ToString() + "\n";
         foreach (int index in student.talent)
         {
-            tale += index.ToString() +"\n";
+            talentStr += index.ToString() +"\n";
         }
 
-        BDebug.Log(string.Format("Name:{0}  Pro:{1}  Hex:\n{2} talent:\n{3} ", student.name, student.type, hexStr, tale));
+        BDebug.Log(string.Format("Name:{0}  Pro:{1}  Hex:\n{2} talent:\n{3} ", student.name, student.type, hexStr, talentStr));
 
         Man_GameMain man = new Man_GameMain(i, student, createMan, list_manParent);
         man.Init(manParent, posX, isTimer);
@@ -345,63 +345,63 @@ public class Win_GameMain : AWindow
     /// </summary>
     Student RandomStudentPro()
     {
-        Student as_student_data = new Student();
-        as_student_data.sex = 1;
-        as_student_data.imgId = UnityEngine.Random.Range(1,6);
+        Student student = new Student();
+        student.sex = 1;
+        student.imgId = UnityEngine.Random.Range(1,6);
         List<cfg_name> familyNames = SqliteHelper.DB.GetTableRuntime().Where("name_type = 2").FromAll<cfg_name>("*");
         List<cfg_name> firstNames = SqliteHelper.DB.GetTableRuntime().Where("name_type = 1").FromAll<cfg_name>("*");
         string familyName = familyNames[UnityEngine.Random.Range(0, familyNames.Count)].name;
         string firstName = firstNames[UnityEngine.Random.Range(0, firstNames.Count)].name;
-        as_student_data.name = familyName + firstName;
+        student.name = familyName + firstName;
         int[] weight = SqliteHelper.DB.GetTableRuntime().Where("Id = " + DataManager.Data.schoolLevel.ToString()).From<cfg_school>("*").student_weight;
         float weightNumForRandom = UnityEngine.Random.Range(0f, 10f);
-        as_student_data.type = 1;
+        student.type = 1;
         if (weightNumForRandom > weight[0] && weightNumForRandom <= weight[0] + weight[1])
         {
-            as_student_data.type = 2;
+            student.type = 2;
         }
         else if (weightNumForRandom > (weight[0] + weight[1]) && weightNumForRandom <= (weight[0] + weight[1] + weight[2]))
         {
-            as_student_data.type = 3;
+            student.type = 3;
         }
-        cfg_studentskill studentSkillData = SqliteHelper.DB.GetTableRuntime().Where("student_level = " + as_student_data.type.ToString()).From<cfg_studentskill>("*");
+        cfg_studentskill studentSkillData = SqliteHelper.DB.GetTableRuntime().Where("student_level = " + student.type.ToString()).From<cfg_studentskill>("*");
         //将权重随机抽取的属性次数传进列表内存入，防止对随机重复值在遍历
-        int max2Time = studentSkillData.skill_weight;
-        List<int> list2Maxs = new List<int>();
-        while (max2Time > 0)
+        int highSkillCount = studentSkillData.skill_weight;
+        List<int> highSkillIndexes = new List<int>();
+        while (highSkillCount > 0)
         {
             int v = UnityEngine.Random.Range(0, 6);
-            if (!list2Maxs.Exists(x => x == v))
+            if (!highSkillIndexes.Exists(x => x == v))
             {
-                list2Maxs.Add(v);
-                max2Time--;
+                highSkillIndexes.Add(v);
+                highSkillCount--;
             }
         }
-        for (int i = 0; i < as_student_data.hexPro.Length; i++)
+        for (int i = 0; i < student.hexPro.Length; i++)
         {
             float pro = UnityEngine.Random.Range(studentSkillData.low_skill[0], studentSkillData.low_skill[1]);
-            for (int j = 0; j < list2Maxs.Count; j++)
+            for (int j = 0; j < highSkillIndexes.Count; j++)
             {
-                if(list2Maxs[j] == i)
+                if(highSkillIndexes[j] == i)
                 {
                     pro = UnityEngine.Random.Range(studentSkillData.high_skill[0], studentSkillData.high_skill[1]);
-                    list2Maxs.RemoveAt(j);
+                    highSkillIndexes.RemoveAt(j);
                 }
             }
-            as_student_data.hexPro[i] = float.Parse(pro.ToString("f1"));
+            student.hexPro[i] = float.Parse(pro.ToString("f1"));
         }
         //生成天赋信息
-        as_student_data.talent = new List<int>();
-        int[] indexes = Tools.GetMaxIndex(as_student_data.hexPro, studentSkillData.talent_num);
+        student.talent = new List<int>();
+        int[] indexes = Tools.GetMaxIndex(student.hexPro, studentSkillData.talent_num);
         for (int i = 0; i < studentSkillData.talent_num; i++)
         {
-            as_student_data.talent.Add(indexes[i]);
+            student.talent.Add(indexes[i]);
         }
         //生成语音信息
         List<cfg_talk> talkData = SqliteHelper.DB.GetTableRuntime().Where("talk_type = " + 11).FromAll<cfg_talk>("*");
-        as_student_data.yyID = talkData[UnityEngine.Random.Range(0, talkData.Count)].Id;
+        student.yyID = talkData[UnityEngine.Random.Range(0, talkData.Count)].Id;
 
-        return as_student_data;
+        return student;
     }
 
     /// <summary>
@@ -472,8 +472,8 @@ public class Win_GameMain : AWindow
                 {
                     index = item;
                     Win_GameMain_Leaflet leaflet = list_flyer[index];
-                    bool isLeft = type != 0;
-                    leaflet.Init(startPosY, isLeft);
+                    bool isNormal = type != 0;
+                    leaflet.Init(startPosY, isNormal);
                     float animTime = UnityEngine.Random.Range(20f, 30f);
                     leaflet.Play(animTime, index);
                     BDebug.Log("点击了招生券" + index);
@@ -484,8 +484,8 @@ public class Win_GameMain : AWindow
         }
 
         Win_GameMain_Leaflet flyer = list_flyer[index];
-        bool left = type != 0;
-        flyer.Init(startPosY, left);
+        bool normal = type != 0;
+        flyer.Init(startPosY, normal);
         float moveTime = UnityEngine.Random.Range(8f, 12f);
         flyer.Play(moveTime, index);
         BDebug.Log("点击了招生券" + index);

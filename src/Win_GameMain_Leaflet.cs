@@ -41,11 +41,11 @@ public class Win_GameMain_Leaflet
 		obj_advanced=obj.Find("img_Flyer_advanced");
 		// Random.Range with int arguments excludes the upper bound, so each angle is 15 to 79
 		// degrees; both images share the same angles so switching type keeps the same wobble.
-		int  a=UnityEngine.Random.Range(15,80);
-		int  b=UnityEngine.Random.Range(15,80);
-		int  c=UnityEngine.Random.Range(15,80);
-		obj.Find("img_Flyer_normal").transform.DORotate(new Vector3(a,b,c),3).SetLoops(-1,LoopType.Yoyo);
-		obj.Find("img_Flyer_advanced").transform.DORotate(new Vector3(a,b,c),3).SetLoops(-1,LoopType.Yoyo);
+		int  rotX=UnityEngine.Random.Range(15,80);
+		int  rotY=UnityEngine.Random.Range(15,80);
+		int  rotZ=UnityEngine.Random.Range(15,80);
+		obj.Find("img_Flyer_normal").transform.DORotate(new Vector3(rotX,rotY,rotZ),3).SetLoops(-1,LoopType.Yoyo);
+		obj.Find("img_Flyer_advanced").transform.DORotate(new Vector3(rotX,rotY,rotZ),3).SetLoops(-1,LoopType.Yoyo);
 		// The reward badge stays hidden until the flyer image has shrunk away.
 		obj_jyb.localScale=Vector3.zero;
 		obj_parent=parent;
@@ -77,10 +77,10 @@ public class Win_GameMain_Leaflet
 		}
 	}
 
-	public void Play(float moveTime,int random)
+	public void Play(float moveTime,int index)
 	{
 		// Kept so the completion message can tell Win_GameMain which slot to clear.
-		current_index = random;
+		current_index = index;
 		Move(moveTime);
 	}
 
@@ -104,14 +104,14 @@ public class Win_GameMain_Leaflet
 		{
 			scaleAnim=img_advanced.transform.DOScale(Vector3.zero,0.4f);
 		}
-		scaleAnim.onComplete=scaleAnimComplete1;
+		scaleAnim.onComplete=shrinkAnimComplete;
 	
 	}
 	/// <summary>
 	/// Steps run in order: flyer shrinks, then the badge pops in with an overshoot, then the reward
 	/// is granted.
 	/// </summary>
-	public void scaleAnimComplete1()
+	public void shrinkAnimComplete()
 	{
 		if (isNormal)
 		{

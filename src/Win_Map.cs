@@ -167,25 +167,25 @@ public class Win_Map : AWindow
     {
         // For example, if neiwushi sits at index 3, man2 goes to 5, man1 to 6, man4 to 8 and man5
         // to 9.
-        int manId = neiwushi.GetSiblingIndex() + 2;
-        man1 = new Win_Map_Man(1, Bottom, manId + 1, "Img/man/img_nan_04_bm", 0.5f, 0);
+        int siblingIndex = neiwushi.GetSiblingIndex() + 2;
+        man1 = new Win_Map_Man(1, Bottom, siblingIndex + 1, "Img/man/img_nan_04_bm", 0.5f, 0);
         // man1 and man2 are created with fixed positions and never walk.
-        man2 = new Win_Map_Man(2, Bottom, manId, "Img/man/img_nan_03_cm", 0.5f);
+        man2 = new Win_Map_Man(2, Bottom, siblingIndex, "Img/man/img_nan_03_cm", 0.5f);
         man1.SetSpeakLocation(SpeakLocation.LeftBottom);
-        man4 = new Win_Map_Man(4, Bottom, manId + 3, null, 0.5f);
-        man5 = new Win_Map_Man(5, Bottom, manId + 4, null, 0.5f);
-        manId = shougongfang.GetSiblingIndex() + 1;
-        man3 = new Win_Map_Man(3, Bottom, manId, null, 0.5f);
-        manId = xuetang.GetSiblingIndex() + 2;
-        man6 = new Win_Map_Man(6, Center, manId, null, 0.5f);
+        man4 = new Win_Map_Man(4, Bottom, siblingIndex + 3, null, 0.5f);
+        man5 = new Win_Map_Man(5, Bottom, siblingIndex + 4, null, 0.5f);
+        siblingIndex = shougongfang.GetSiblingIndex() + 1;
+        man3 = new Win_Map_Man(3, Bottom, siblingIndex, null, 0.5f);
+        siblingIndex = xuetang.GetSiblingIndex() + 2;
+        man6 = new Win_Map_Man(6, Center, siblingIndex, null, 0.5f);
         // Alpha(false) activates the object and fades it toward zero; init then hides it again
         // until MoveReverse's delayed start calls Alpha(true).
         man6.Alpha(false);
-        man7 = new Win_Map_Man(7, Center, manId + 1, null, 0.5f);
+        man7 = new Win_Map_Man(7, Center, siblingIndex + 1, null, 0.5f);
         man7.Alpha(false);
-        manId = nandexueyuan.GetSiblingIndex() - 1;
-        man8 = new Win_Map_Man(8, Top, manId, "Img/man/img_nan_05_zm", 0.5f);
-        man9 = new Win_Map_Man(9, Top, manId + 1, null, 0.5f);
+        siblingIndex = nandexueyuan.GetSiblingIndex() - 1;
+        man8 = new Win_Map_Man(8, Top, siblingIndex, "Img/man/img_nan_05_zm", 0.5f);
+        man9 = new Win_Map_Man(9, Top, siblingIndex + 1, null, 0.5f);
 
         man1.SetManPos(new Vector3(-195, 841, 0));
         // init must come after SetManPos and before Alpha: it zeroes the alpha and deactivates,
@@ -249,7 +249,7 @@ public class Win_Map : AWindow
     /// 进入育婴室
     /// </summary>
     [ButtonOnclick("Center/yuyingshi", true)]
-    void openShouGongFang()
+    void OpenYuYingShi()
     {
         Close();
         UIManager.Inst.ShowWindow(WinEnum.Win_CourseNursery);

@@ -169,10 +169,10 @@ public class Win_Map_Man
 
         // Opposing X/Y yoyo loops repeat forever and are never killed here, so they live as long
         // as base_obj.
-        Tween t1 = base_obj.transform.DOScaleX(1.03f, 0.3f);
-        Tween t2 = base_obj.transform.DOScaleY(0.97f, 0.3f);
-        t1.SetLoops(-1, LoopType.Yoyo);
-        t2.SetLoops(-1, LoopType.Yoyo);
+        Tween tweenX = base_obj.transform.DOScaleX(1.03f, 0.3f);
+        Tween tweenY = base_obj.transform.DOScaleY(0.97f, 0.3f);
+        tweenX.SetLoops(-1, LoopType.Yoyo);
+        tweenY.SetLoops(-1, LoopType.Yoyo);
 
 
     }
@@ -352,17 +352,17 @@ public class Win_Map_Man
         }
         // moveTimeArr holds an entry for each index up to path.Count - 1 (index 0 is never read);
         // without one, each leg takes a random time in move_time_range.
-        float m = moveTimeArr != null ? moveTimeArr[Index] : Random.Range(move_time_range[0], move_time_range[1]);
+        float moveTime = moveTimeArr != null ? moveTimeArr[Index] : Random.Range(move_time_range[0], move_time_range[1]);
         if (Index == path.Count - 1)
         {
-            moveAnim = obj.transform.DOLocalMove(pos, m).SetEase(Ease.Linear).OnComplete(() =>
+            moveAnim = obj.transform.DOLocalMove(pos, moveTime).SetEase(Ease.Linear).OnComplete(() =>
             {
                 MoveToComplete(call);
             });
         }
         else
         {
-            moveAnim = obj.transform.DOLocalMove(pos, m).SetEase(Ease.Linear).OnComplete(() =>
+            moveAnim = obj.transform.DOLocalMove(pos, moveTime).SetEase(Ease.Linear).OnComplete(() =>
             {
                 MoveToTarget(Index + 1, moveTimeArr, call);
             });
@@ -395,8 +395,8 @@ public class Win_Map_Man
         }
         // The int overload gives 3 to 9, so the start delay is an even number from 6 to 18
         // seconds.
-        int randois = Random.Range(3, 10);
-        float delayTime = randois * 2;
+        int halfDelay = Random.Range(3, 10);
+        float delayTime = halfDelay * 2;
         TimerManager.Inst.Start("MoveReverse" + id, delayTime, () =>
         {
             if (imagePath != null)
@@ -463,8 +463,8 @@ public class Win_Map_Man
             }
         }
         // The float overload here gives a non-integer delay between 6 and 20 seconds.
-        float randois = Random.Range(3f, 10f);
-        float delayTime = randois * 2;
+        float halfDelay = Random.Range(3f, 10f);
+        float delayTime = halfDelay * 2;
         if (imagePath != null)
         {
             string[] imagePathList = imagePath[path1.IndexOf(posPath[0])];

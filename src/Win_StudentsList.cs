@@ -136,12 +136,12 @@ public class Win_StudentsList : AWindow
         };
         UIManager.Inst.SendMessage(WinEnum.Win_Info, msg);
 
-        var msg1 = new Win_Info.Msg_SubWinCourse()
+        var subWinMsg = new Win_Info.Msg_SubWinCourse()
         {
             tarStatus = tarStatus,
             onClickCallback = Btn_Play
         };
-        UIManager.Inst.SendMessage(WinEnum.Win_Info, msg1);
+        UIManager.Inst.SendMessage(WinEnum.Win_Info, subWinMsg);
 
         //学生排序
 
@@ -251,8 +251,8 @@ public class Win_StudentsList : AWindow
 
             foreach (var item in list_sortList)
             {
-                float a = sortType == 0 ? item.AllLevel() : item.hexPro[sortType - 1];
-                BDebug.Log($"Name:{item.name}  pro:{a} \nHex{ item.hexPro}");
+                float sortValue = sortType == 0 ? item.AllLevel() : item.hexPro[sortType - 1];
+                BDebug.Log($"Name:{item.name}  pro:{sortValue} \nHex{ item.hexPro}");
             }
         }
     }
@@ -274,8 +274,8 @@ public class Win_StudentsList : AWindow
             if (i >= list_item.Count)
             {
                 GameObject obj = GameObject.Instantiate(this.template.gameObject, this.template.parent);
-                var msg = new Item(obj.transform, UpdateInfo);
-                list_item.Add(msg);
+                var item = new Item(obj.transform, UpdateInfo);
+                list_item.Add(item);
             }
         }
 
@@ -290,9 +290,9 @@ public class Win_StudentsList : AWindow
         {
             // Student i goes to row i / 3, slot i % 3; student 7 goes to row 2, slot 1.
             var itemIndex = i / 3;//当前Item
-            var iIndex = i % 3;
-            BDebug.Log($"第{itemIndex}排  第{iIndex}个  Name：{list[i].name}");
-            list_item[itemIndex].Show(iIndex, list[i], sortType);
+            var slotIndex = i % 3;
+            BDebug.Log($"第{itemIndex}排  第{slotIndex}个  Name：{list[i].name}");
+            list_item[itemIndex].Show(slotIndex, list[i], sortType);
         }
     }
 
@@ -557,11 +557,11 @@ public class Win_StudentsList : AWindow
             {
                 if (DataManager.Data.isShowGuide)
                 {
-                    var msg1 = new Pop_NewGuide.SetType
+                    var guideMsg = new Pop_NewGuide.SetType
                     {
                         type = Pop_NewGuide.GuideType.MyStudent_Three
                     };
-                    UIManager.Inst.SendMessage(WinEnum.Pop_NewGuide, msg1);
+                    UIManager.Inst.SendMessage(WinEnum.Pop_NewGuide, guideMsg);
                 }
           
 
