@@ -135,17 +135,17 @@ public class ClassroomStudent
         }
 
         #region 获取物体
-        var opennerT = o.Find("event");
-        obj_startEvent = opennerT.Find("obj_startEvent");
+        var obj_event = o.Find("event");
+        obj_startEvent = obj_event.Find("obj_startEvent");
         obj_startEvent.GetComponent<Button>().onClick.AddListener(GetTuition);
         obj_startEvent.localScale = Vector3.zero;
-        obj_chiParent = opennerT.Find("obj_chiParent");
+        obj_chiParent = obj_event.Find("obj_chiParent");
 
         list_zT = new List<Transform>();
         list_zCG = new List<CanvasGroup>();
-        obj_sleep = opennerT.Find("obj_sleep");
-        obj_pao = opennerT.Find("obj_sleep/obj_pao");
-        var obj_z = opennerT.Find("obj_sleep/obj_z");
+        obj_sleep = obj_event.Find("obj_sleep");
+        obj_pao = obj_event.Find("obj_sleep/obj_pao");
+        var obj_z = obj_event.Find("obj_sleep/obj_z");
         for (int i = 0; i < obj_z.childCount; i++)
         {
             list_zT.Add(obj_z.GetChild(i));
@@ -168,10 +168,10 @@ public class ClassroomStudent
         // scale.
         obj_sleep.SetParent(obj_man);
 
-        obj_eat = opennerT.Find("obj_eat");
-        obj_kuai = opennerT.Find("obj_eat/obj_kuai");
+        obj_eat = obj_event.Find("obj_eat");
+        obj_kuai = obj_event.Find("obj_eat/obj_kuai");
         obj_eat.gameObject.SetActive(false);
-        obj_yun = opennerT.Find("obj_eat/yun");
+        obj_yun = obj_event.Find("obj_eat/yun");
         list_yun = new List<Transform>();
         for (int i = 0; i < obj_yun.childCount; i++)
         {
@@ -179,19 +179,19 @@ public class ClassroomStudent
             list_yun[i].localScale = Vector3.zero;
         }
 
-        obj_speak = opennerT.Find("obj_speak");
-        txt_speak = opennerT.Find("obj_speak/txt_info").GetComponent<Text>();
-        opennerT.Find("obj_speak/btn_close").GetComponent<Button>().onClick.AddListener(EndAllEvent);
+        obj_speak = obj_event.Find("obj_speak");
+        txt_speak = obj_event.Find("obj_speak/txt_info").GetComponent<Text>();
+        obj_event.Find("obj_speak/btn_close").GetComponent<Button>().onClick.AddListener(EndAllEvent);
         obj_speak.localScale = Vector3.zero;
 
-        obj_rangeEvent = opennerT.Find("obj_rangeEvent");
-        img_icon = opennerT.Find("obj_rangeEvent/img_icon").GetComponent<Image>();
+        obj_rangeEvent = obj_event.Find("obj_rangeEvent");
+        img_icon = obj_event.Find("obj_rangeEvent/img_icon").GetComponent<Image>();
         btn_rangeEvent = obj_rangeEvent.GetComponent<Button>();
         obj_rangeEvent.localScale = Vector3.zero;
 
 
 
-        obj_endEvent = opennerT.Find("btn_endEvent");
+        obj_endEvent = obj_event.Find("btn_endEvent");
         obj_endEvent.GetComponent<Button>().onClick.AddListener(EndEvent);
         obj_endEvent.localScale = Vector3.zero;
 
@@ -712,17 +712,17 @@ public class ClassroomStudent
         anim.SetLoops(-1, LoopType.Yoyo);
         for (int i = 0; i < list_zT.Count; i++)
         {
-            float z3Delay;
+            float zDelay;
             switch (i)
             {
                 case 0:
-                    z3Delay = 0f;
+                    zDelay = 0f;
                     break;
                 case 1:
-                    z3Delay = 0.6f;
+                    zDelay = 0.6f;
                     break;
                 default:
-                    z3Delay = 1.2f;
+                    zDelay = 1.2f;
                     break;
             }
 
@@ -733,7 +733,7 @@ public class ClassroomStudent
             // the Z letters. A fourth or later child also gets 1.2s. After its delay, each Z keeps
             // looping its move, grow and fade with no id, so StopAllAnim does not stop it; hiding
             // obj_sleep is what makes it disappear.
-            list_sleepTimer[i].DOScale(Vector3.one, z3Delay).onComplete += () =>
+            list_sleepTimer[i].DOScale(Vector3.one, zDelay).onComplete += () =>
             {
                 list_zT[index].localScale = Vector3.one * 0.3f;
 
@@ -790,9 +790,9 @@ public class ClassroomStudent
 
         list_yun[index].localScale = Vector3.zero;
 
-        var ss = obj_yun.DOScale(Vector3.one, 0.1f);
-        ss.onComplete = AnimYun;
-        ss.SetId("CRStudent_Eat_Yun" + student.id);
+        var tween = obj_yun.DOScale(Vector3.one, 0.1f);
+        tween.onComplete = AnimYun;
+        tween.SetId("CRStudent_Eat_Yun" + student.id);
 
         yunIndex++;
         yunIndex = yunIndex >= list_yun.Count ? 0 : yunIndex;

@@ -203,17 +203,17 @@ public class Win_CourseClassroom : AWindow
         };
         UIManager.Inst.SendMessage(WinEnum.Win_Info,msg_SubWinCourse);
         
-        Win_LayoutRoom.Msg msg1 =
+        Win_LayoutRoom.Msg layoutMsg =
             new Win_LayoutRoom.Msg(WinEnum.Win_CourseClassroom, CourseType.Classroom, -1);
-        UIManager.Inst.SendMessage(WinEnum.Win_LayoutRoom, msg1);
+        UIManager.Inst.SendMessage(WinEnum.Win_LayoutRoom, layoutMsg);
         //顶部人数选择
-        Win_StudentsList.Msg msg2 = new Win_StudentsList.Msg
+        Win_StudentsList.Msg studentsListMsg = new Win_StudentsList.Msg
         {
             tarWin = WinEnum.Win_CourseClassroom,
             tarStatus = status,
             tarCourseType = CourseType.Classroom,
         };
-        UIManager.Inst.SendMessage(WinEnum.Win_StudentsList, msg2);
+        UIManager.Inst.SendMessage(WinEnum.Win_StudentsList, studentsListMsg);
         
         SetWinInfoTimer();
         
@@ -282,10 +282,10 @@ public class Win_CourseClassroom : AWindow
             int goodsID = DataManager.Data.classroomMap[mapIndex];
             if (goodsID != 0)
             {
-                var courseData = SqliteHelper.DB.GetTableRuntime()
+                var goodsData = SqliteHelper.DB.GetTableRuntime()
                     .Where("Id = " + goodsID)
                     .From<cfg_roomculture>("*");
-                list_AllItem[i].placeLevel = courseData.goods_level;
+                list_AllItem[i].placeLevel = goodsData.goods_level;
                 list_unlockItem.Add(list_AllItem[i]);
             }
         }
@@ -450,12 +450,12 @@ public class Win_CourseClassroom : AWindow
         // This is a weighted pick. With weights 2, 3 and 5 (total 10), a roll of 4.2 passes the
         // running sums 2 and 5 and picks the second event.
         float rangeNum = UnityEngine.Random.Range(0, totalWeight);
-        int num = 0;
+        int weightSum = 0;
         cfg_event eventData = null;
         for (int j = 0; j < list.Count; j++)
         {
-            num += list[j].event_weight;
-            if (rangeNum <= num)
+            weightSum += list[j].event_weight;
+            if (rangeNum <= weightSum)
             {
                 eventData = list[j];
                 break;
@@ -482,8 +482,8 @@ public class Win_CourseClassroom : AWindow
         // while fewer than 3 are busy.
         if (playCount < count / 3 + 1 && indexes.Count > 0)
         {
-            int num2 = indexes[UnityEngine.Random.Range(0, indexes.Count)];
-            list_studentItem[num2].Event(eventData);
+            int studentIndex = indexes[UnityEngine.Random.Range(0, indexes.Count)];
+            list_studentItem[studentIndex].Event(eventData);
         }
         else
         {
@@ -580,13 +580,13 @@ public class Win_CourseClassroom : AWindow
         if (DataManager.Inst.GetCourse(CourseType.Classroom).status == 1)
         {
             Course course = DataManager.Inst.GetCourse(CourseType.Classroom);
-            var data2 = SqliteHelper.DB.GetTableRuntime()
+            var classData = SqliteHelper.DB.GetTableRuntime()
                 .Where("Id = " + course.level)
                 .From<cfg_classculture>("*");
 
             // What is left of the lesson: its configured length less the time since it started;
             // nothing left means the lesson is already over.
-            timeNum = data2.time - Tools.DateDiffSeconds(course.dateTime);
+            timeNum = classData.time - Tools.DateDiffSeconds(course.dateTime);
             SetWinInfoTimer();
             
             if (timeNum <= 0)
@@ -668,12 +668,12 @@ public class Win_CourseClassroom : AWindow
             };
             UIManager.Inst.SendMessage(WinEnum.Win_Info,msg);
             
-            Win_StudentsList.Msg_UpdateInfo msg2 = new Win_StudentsList.Msg_UpdateInfo()
+            Win_StudentsList.Msg_UpdateInfo studentsListMsg = new Win_StudentsList.Msg_UpdateInfo()
             {
                 tarStatus = status,
                 msgWin = WinEnum.Win_CourseClassroom
             };
-            UIManager.Inst.SendMessage(WinEnum.Win_StudentsList,msg2);
+            UIManager.Inst.SendMessage(WinEnum.Win_StudentsList,studentsListMsg);
             
             MenAnim_Close();
         }
@@ -708,10 +708,10 @@ public class Win_CourseClassroom : AWindow
             BDebug.Log("开门");
             PlayEffect(ClipEnum.effects_Door);
             men_left.DOLocalMoveX(-100, 1f).SetEase(Ease.Linear);
-            var tween3 = men_right.DOLocalMoveX(100, 1f).SetEase(Ease.Linear);
+            var tween = men_right.DOLocalMoveX(100, 1f).SetEase(Ease.Linear);
             // isOpenDoor flips only when the tween completes, so calls during the 1-second
             // animation pass the guard and start the tween again.
-            tween3.onComplete += endOpen;
+            tween.onComplete += endOpen;
         }
     }
 
@@ -727,8 +727,8 @@ public class Win_CourseClassroom : AWindow
             BDebug.Log("关门");
             PlayEffect(ClipEnum.effects_Door);
             men_left.DOLocalMoveX(0, 1);
-            var tween3 = men_right.DOLocalMoveX(0, 1).SetEase(Ease.Linear);
-            tween3.onComplete += endClose;
+            var tween = men_right.DOLocalMoveX(0, 1).SetEase(Ease.Linear);
+            tween.onComplete += endClose;
         }
     }
 
@@ -938,8 +938,8 @@ public class Win_CourseClassroom : AWindow
             o.localPosition = Vector3.left * posX;
             // The shine sweeps from the left edge to the right edge of the image over 2 seconds,
             // then hides again.
-            var tween1 = o.DOLocalMoveX(posX, 2f).SetEase(Ease.Linear);
-            tween1.onComplete += () => o.localScale = Vector3.zero;
+            var tween = o.DOLocalMoveX(posX, 2f).SetEase(Ease.Linear);
+            tween.onComplete += () => o.localScale = Vector3.zero;
         }
     }
 
@@ -973,8 +973,8 @@ public class Win_CourseClassroom : AWindow
             // The snack starts at the target's x but at the parent's height, then moves onto the
             // target in 0.8 seconds.
             self.position = new Vector3(tag.position.x, self.parent.position.y);
-            var tween1 = self.DOMove(tag.position, 0.8f);
-            tween1.onComplete += Play;
+            var tween = self.DOMove(tag.position, 0.8f);
+            tween.onComplete += Play;
         }
 
         private void Play()

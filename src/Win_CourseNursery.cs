@@ -151,7 +151,7 @@ public class Win_CourseNursery : AWindow
     {
         int count = 3;
         int num = 0;
-        int index = 0;
+        int tryCount = 0;
         while (num < count)
         {
             int rand = UnityEngine.Random.Range(0, list_item.Count);
@@ -165,8 +165,8 @@ public class Win_CourseNursery : AWindow
                 TimerManager.Inst.Loop(winName + "_think_timer" + rand, UnityEngine.Random.Range(0f, 2f), () => { list_item[rand].OpenThink(UnityEngine.Random.Range(1, 6)); }, false);
             }
 
-            index++;
-            if (index > 100)
+            tryCount++;
+            if (tryCount > 100)
             {
                 BDebug.Log("Error");
                 break;
@@ -180,7 +180,7 @@ public class Win_CourseNursery : AWindow
     /// </summary>
     void FixThink()
     {
-        int index = 0;
+        int tryCount = 0;
         bool isNext = false;
         while (!isNext)
         {
@@ -195,10 +195,10 @@ public class Win_CourseNursery : AWindow
                 });
             }
 
-            index++;
-            index++;
+            tryCount++;
+            tryCount++;
             // Guard against an endless search when no item is free.
-            if (index > 100)
+            if (tryCount > 100)
             {
                 BDebug.Log("Error");
                 break;

@@ -67,8 +67,8 @@ public class Win_StudyNursery_Item
     void DoRotate1()
     {
         time1 = UnityEngine.Random.Range(1f, 2f);
-        float a = UnityEngine.Random.Range(0f, 3f);
-        obj_bb.DOLocalMove(new Vector2(obj_bb.localPosition.x + a, obj_bb.localPosition.y + a), time1 * 0.5f).onComplete = DoRotate1Complete;
+        float offset = UnityEngine.Random.Range(0f, 3f);
+        obj_bb.DOLocalMove(new Vector2(obj_bb.localPosition.x + offset, obj_bb.localPosition.y + offset), time1 * 0.5f).onComplete = DoRotate1Complete;
         // DoRotate1 and DoRotate2 start each other when their rotation ends, so the wobble never
         // stops. Each step tilts 4 to 8 degrees over 1 to 2 seconds.
         obj_bb.DORotate(Vector3.forward * UnityEngine.Random.Range(4f, 8f), time1).onComplete = DoRotate2;
@@ -80,8 +80,8 @@ public class Win_StudyNursery_Item
     void DoRotate2()
     {
         time2 = UnityEngine.Random.Range(1f, 2f);
-        float a = UnityEngine.Random.Range(0f, 3f);
-        obj_bb.DOLocalMove(new Vector2(obj_bb.localPosition.x - a, obj_bb.localPosition.y - a), time2 * 0.5f).onComplete = DoRotate2Complete;
+        float offset = UnityEngine.Random.Range(0f, 3f);
+        obj_bb.DOLocalMove(new Vector2(obj_bb.localPosition.x - offset, obj_bb.localPosition.y - offset), time2 * 0.5f).onComplete = DoRotate2Complete;
         obj_bb.DORotate(Vector3.back * UnityEngine.Random.Range(4f, 8f), time2).onComplete = DoRotate1;
     }
     void DoRotate2Complete()
