@@ -115,8 +115,8 @@ public class ADManager : ManagerBase<ADManager, ADAttribute>
             Win_Info.Msg_Ad ad = new Win_Info.Msg_Ad(false);
             UIManager.Inst.SendMessage(WinEnum.Win_Info, ad);
 
-            Pop_Tips.Msg m1 = new Pop_Tips.Msg() { type = 1, msg = "+" + awardNum };
-            UIManager.Inst.SendMessage(WinEnum.Pop_Tips, m1);
+            Pop_Tips.Msg tipMsg = new Pop_Tips.Msg() { type = 1, msg = "+" + awardNum };
+            UIManager.Inst.SendMessage(WinEnum.Pop_Tips, tipMsg);
 
             awardNum = 0;
         }
@@ -124,8 +124,8 @@ public class ADManager : ManagerBase<ADManager, ADAttribute>
         {
             // Adding 50 always fills the leaflet count, since SetLeafletTimes caps it at 50.
             DataManager.Inst.SetLeafletTimes(50);
-            Pop_Tips.Msg m1 = new Pop_Tips.Msg() { type = 2, msg = "+Max" };
-            UIManager.Inst.SendMessage(WinEnum.Pop_Tips, m1);
+            Pop_Tips.Msg tipMsg = new Pop_Tips.Msg() { type = 2, msg = "+Max" };
+            UIManager.Inst.SendMessage(WinEnum.Pop_Tips, tipMsg);
         }
 
         Pop_AD.Msg_Close msg = new Pop_AD.Msg_Close();

@@ -68,29 +68,29 @@ using BDFramework;
             // throw.
             foreach (var id in Data.studentList)
             {
-                string student = PlayerPrefs.GetString(STUDENT + id);
-                var std = JsonMapper.ToObject<Student>(student);
-                dic_students.Add(std.id, std);
-                BDebug.Log("学生数据初始化:" + student);
+                string studentJson = PlayerPrefs.GetString(STUDENT + id);
+                var student = JsonMapper.ToObject<Student>(studentJson);
+                dic_students.Add(student.id, student);
+                BDebug.Log("学生数据初始化:" + studentJson);
             }
             dic_course = new Dictionary<int, Course>();
             // Exactly six courses always exist, one per slot, created empty when none is saved.
             for (int i = 0; i < 6; i++)
             {
-                string course = PlayerPrefs.GetString(COURSE+i);
-                if (course==null||course=="")
+                string courseJson = PlayerPrefs.GetString(COURSE+i);
+                if (courseJson==null||courseJson=="")
                 {
-                    Course c = new Course() { id = i };
-                    dic_course.Add(c.id, c);
+                    Course course = new Course() { id = i };
+                    dic_course.Add(course.id, course);
                 }
                 else
                 {
-                    BDebug.Log("课程数据初始化:" + course);
+                    BDebug.Log("课程数据初始化:" + courseJson);
 
-                    var c= JsonMapper.ToObject<Course>(course);
+                    var course= JsonMapper.ToObject<Course>(courseJson);
                     // The key is the stored id, not the loop index, so a saved id outside 0 to 5
                     // would leave a gap.
-                    dic_course.Add(c.id, c);
+                    dic_course.Add(course.id, course);
                 }
             }
 
@@ -123,9 +123,9 @@ using BDFramework;
 
             // Students and courses go to separate keys; students removed from the dictionary keep
             // their old entries.
-            foreach (var c in dic_students.Values)
+            foreach (var student in dic_students.Values)
             {
-                SaveStudent(c);
+                SaveStudent(student);
             }
             foreach (var c in dic_course.Values)
             {

@@ -50,10 +50,10 @@ using UnityEngine.Networking;
         {
             // Timestamp refreshed on every send.
             eventTrace.t = Tools.Unix();
-            string json = JsonMapper.ToJson(eventTrace);
-            string json2 = JsonMapper.ToJson(list);
+            string headerJson = JsonMapper.ToJson(eventTrace);
+            string eventsJson = JsonMapper.ToJson(list);
             // Body is a two-element JSON array: the header object then the list of events.
-            var data = $"[{json},{json2}]";
+            var data = $"[{headerJson},{eventsJson}]";
 
             BDLauncher.Inst.StartCoroutine(IPost(data));
             // Cleared right after the request starts; events are not kept if the send fails.

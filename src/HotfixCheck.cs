@@ -14,9 +14,9 @@ public class HotfixCheck
         LitJson.JsonMapper.ToObject<testclass>(json);
         callback(json);
 
-        int ji = 1;
-        int finiu = ji + 1;
-        callback2(ji, finiu);
+        int first = 1;
+        int second = first + 1;
+        callback2(first, second);
     }
 
     public class testclass

@@ -67,7 +67,7 @@ public class Pop_Question : AWindow
         MusicManager.Inst.Play(ClipEnum.effects_QuestionCorrect);
     }
 
-    private void X()
+    private void ErrorCallback()
     {
         errorCallback?.Invoke();
         Clear();
@@ -111,9 +111,9 @@ public class Pop_Question : AWindow
             // An empty answer array hides every button.
             if (i < msg.answer.Length)
             {
-                int numb = UnityEngine.Random.Range(0, answerList.Count);
-                string info = answerList[numb];
-                answerList.RemoveAt(numb);
+                int index = UnityEngine.Random.Range(0, answerList.Count);
+                string info = answerList[index];
+                answerList.RemoveAt(index);
                 Action callback = null;
                 // Correctness is decided by string equality. A duplicate of answer[0] would also
                 // count as correct.
@@ -124,7 +124,7 @@ public class Pop_Question : AWindow
                 }
                 else
                 {
-                    callback = X;
+                    callback = ErrorCallback;
                 }
                 // The callback is captured at this point. After Clear it has already been invoked
                 // once, and the class fields are then null.

@@ -66,7 +66,7 @@ public class Pop_StudentInfo : AWindow
     /// Hire price in JYB, set only when the popup is opened with isPay; a view-only open keeps the
     /// previous value but hides the button.
     /// </summary>
-    int butNum;
+    int price;
 
     Student nowStudent;
     /// <summary>
@@ -176,9 +176,9 @@ public class Pop_StudentInfo : AWindow
         }
         // Guard against going negative: SetJYB receives a negative delta, e.g. price 5000 with
         // 7000 held leaves 2000.
-        if (DataManager.Data.JYB >= butNum)
+        if (DataManager.Data.JYB >= price)
         {
-            DataManager.Inst.SetJYB(-butNum);
+            DataManager.Inst.SetJYB(-price);
             PayStudent();
         }
         else
@@ -324,17 +324,17 @@ public class Pop_StudentInfo : AWindow
             switch (nowStudent.type)
             {
                 case 2:
-                    butNum = 5000;
+                    price = 5000;
                     break;
                 case 3:
-                    butNum = 10000;
+                    price = 10000;
                     break;
                 default:
-                    butNum = 2000;
+                    price = 2000;
                     break;
             }
             // "N0" adds group separators, e.g. 10000 shows as "10,000".
-            txt_num.text = butNum.ToString("N0");
+            txt_num.text = price.ToString("N0");
             //记录集市人员
             tarMan = msg.man;
         }

@@ -81,7 +81,7 @@ public class SubWin_Info_Course : AWindow
 
     #region UI方法绑定
     [ButtonOnclick("Bottom/obj_status/obj_status0", true)]
-    private void Btn_()
+    private void Btn_status0()
     {
         // Only status 0 in the classroom window responds; other states ignore the tap.
         if (tarStatus != 0)

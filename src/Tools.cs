@@ -29,20 +29,20 @@ public class Tools
 		for (int i = 0; i < num; i++)
 		{
 			tempData = float.MinValue;
-			for (int i1 = 0; i1 < tempList.Count; i1++)
+			for (int j = 0; j < tempList.Count; j++)
 			{
 				//更新数组中的最大值
-				if (tempData < tempList[i1])
+				if (tempData < tempList[j])
 				{ 
-					tempData = tempList[i1];
-					maxIdx[i] = i1;
+					tempData = tempList[j];
+					maxIdx[i] = j;
 				}
 				//有相等的
-				else if (tempData == tempList[i1])
+				else if (tempData == tempList[j])
 				{
 					if (Random.Range(0.0f, 1.0f) > 0.5f)
 					{
-						maxIdx[i] = i1;
+						maxIdx[i] = j;
 					}
 				}
 				

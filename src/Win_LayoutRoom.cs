@@ -53,12 +53,12 @@ public class Win_LayoutRoom : AWindow
 	public override void Open(UIMsgData uiMsg = null)
 	{
 		base.Open(uiMsg);
-		Win_Info.Msg _Info_Msg = new Win_Info.Msg
+		Win_Info.Msg infoMsg = new Win_Info.Msg
 		{
 			nowWin = WinEnum.Win_LayoutRoom,
 			returnWin = tarWin
 		};
-		UIManager.Inst.SendMessage(WinEnum.Win_Info, _Info_Msg);
+		UIManager.Inst.SendMessage(WinEnum.Win_Info, infoMsg);
 		UpdateMsg();
 	}
 
@@ -95,14 +95,14 @@ public class Win_LayoutRoom : AWindow
 		// Item rows are created only when there are more groups than existing rows, so reopening
 		// reuses them.
 		var index = 0;
-		foreach (var _cfg in dic)
+		foreach (var goodsGroup in dic)
 		{
 			if (index >= list_items.Count)
 			{
 				var _obj = GameObject.Instantiate(template.gameObject, content);
 				list_items.Add(new Item(_obj.transform));
 			}
-			list_items[index].SetMsg(_cfg.Value,index);
+			list_items[index].SetMsg(goodsGroup.Value,index);
 			index++;
 		}
 		// When a goods id is requested, its entry is clicked automatically; TaskShow resets

@@ -52,7 +52,7 @@ public class Win_School_Upgrade : AWindow
     [TransformPath("tips")]
     private Transform tips;
     [TransformPath("school_content/top_menu")]
-    private Transform sorMenu;
+    private Transform topMenu;
     [TransformPath("togs")]
     private Transform schoolTogs;
 
@@ -127,7 +127,7 @@ public class Win_School_Upgrade : AWindow
         txtNum = updateNum.GetComponent<Text>();
 
         listClassLimit = new List<Item>();
-        sorMenu.gameObject.SetActive(false);
+        topMenu.gameObject.SetActive(false);
         currentCourseType = CourseType.Classroom;
         currentSchoolType = ArchitectureType.School;
         // Called only here, so the row items and toggle listeners are created once per window
@@ -164,11 +164,11 @@ public class Win_School_Upgrade : AWindow
         }
         // Only the first entry of the top menu works; any other entry shows a "not yet open" tip
         // when switched on and changes nothing else.
-        for (int i = 0; i < sorMenu.childCount; i++)
+        for (int i = 0; i < topMenu.childCount; i++)
         {
             int index = i;
-            Toggle tog = sorMenu.GetChild(i).GetComponent<Toggle>();
-            Text title = sorMenu.GetChild(i).Find("Text").GetComponent<Text>();
+            Toggle tog = topMenu.GetChild(i).GetComponent<Toggle>();
+            Text title = topMenu.GetChild(i).Find("Text").GetComponent<Text>();
             tog.onValueChanged.AddListener(delegate (bool isOn)
             {
                 if (isOn && index > 0)
@@ -196,7 +196,7 @@ public class Win_School_Upgrade : AWindow
                     currentSchoolType = (ArchitectureType)index;
                     // The top menu is shown only for the Teach tab (index 1) and hidden for School
                     // (index 0).
-                    sorMenu.gameObject.SetActive(Convert.ToBoolean(index));
+                    topMenu.gameObject.SetActive(Convert.ToBoolean(index));
                     title.color = colors[0];
                     //刷新顶部
                     setContentMsg();
@@ -220,28 +220,28 @@ public class Win_School_Upgrade : AWindow
             int lev = DataManager.Data.schoolLevel;
             // Both the current and the next level's rows are read; at the last configured level
             // the next row may not exist, and its fields are dereferenced below.
-            cfg_school course = SqliteHelper.DB.GetTableRuntime().Where("Id = " + lev).From<cfg_school>("*");
+            cfg_school school = SqliteHelper.DB.GetTableRuntime().Where("Id = " + lev).From<cfg_school>("*");
             //下一级学堂配置
-            cfg_school nextCourse = SqliteHelper.DB.GetTableRuntime().Where("Id = " + (lev + 1).ToString()).From<cfg_school>("*");
+            cfg_school nextSchool = SqliteHelper.DB.GetTableRuntime().Where("Id = " + (lev + 1).ToString()).From<cfg_school>("*");
             txtCurrentLevel.text = string.Format("当前学校等级: <size=70><color=#267b1d>{0}级 </color></size>", DataManager.Data.schoolLevel);
             teachUpdateLevel.gameObject.SetActive(false);
             schoolUpdateLevel.gameObject.SetActive(true);
             // The cost comes from the current level's row, and btn_construction reads it back by
             // parsing this label, so the label must hold a plain integer.
-            txtNum.text = course.consume[1].ToString();
-            txtSchool.text = string.Format("{0}级", nextCourse.limit[1]);
+            txtNum.text = school.consume[1].ToString();
+            txtSchool.text = string.Format("{0}级", nextSchool.limit[1]);
             //满足下一级条件
-            setIsFinishStatus(DataManager.Data.SW, nextCourse.limit[1]);
-            string[] limit = nextCourse.reword;
+            setIsFinishStatus(DataManager.Data.SW, nextSchool.limit[1]);
+            string[] rewards = nextSchool.reword;
             for (int i = 0; i < listClassLimit.Count; i++)
             {
                 Item item = listClassLimit[i];
                 // Shows min(reward count, row count) rows: with 5 rewards and 3 rows, rows 0 to 2
                 // are filled, and with 2 rewards row 2 is hidden.
-                if ((limit.Length <= listClassLimit.Count && i < limit.Length) || (limit.Length > listClassLimit.Count && i < listClassLimit.Count))
+                if ((rewards.Length <= listClassLimit.Count && i < rewards.Length) || (rewards.Length > listClassLimit.Count && i < listClassLimit.Count))
                 {
                     item.obj.gameObject.SetActive(true);
-                    string value = limit[i];
+                    string value = rewards[i];
                     // A reward entry of the form "title#value" fills both columns; an entry
                     // without '#' shows only the title with no value and no icon.
                     if (value.Contains("#"))

@@ -219,7 +219,7 @@ public class Win_StudentInfo : AWindow
             int lv = student.level[index];
             // The previous level is kept at 1 or higher: level 1 gives 1, level 2 also gives 1,
             // and level 5 gives 4.
-            int nowLv = lv - 1 <= 0 ? 1 : lv - 1;
+            int prevLv = lv - 1 <= 0 ? 1 : lv - 1;
             int nextLv = lv + 1;
             txt_Lv.text = "Lv." + lv.ToString();
             var list = SqliteHelper.DB.GetTableRuntime().FromAll<cfg_studentexp>("*");
@@ -233,7 +233,7 @@ public class Win_StudentInfo : AWindow
                 obj_off.localScale = Vector3.one;
                 return;
             }
-            cfg_studentexp lastStudentexp = SqliteHelper.DB.GetTableRuntime().Where("Id = " + nowLv).From<cfg_studentexp>("*");
+            cfg_studentexp lastStudentexp = SqliteHelper.DB.GetTableRuntime().Where("Id = " + prevLv).From<cfg_studentexp>("*");
             cfg_studentexp cfgStudentexp = SqliteHelper.DB.GetTableRuntime().Where("Id = " + lv).From<cfg_studentexp>("*");
 
             float exp = 0;
@@ -244,7 +244,7 @@ public class Win_StudentInfo : AWindow
             {
                 // At level 1 or below, culture exp is shown as an absolute value against the
                 // level's threshold; above that, it is shown as progress between two thresholds.
-                if (nowLv == lv)
+                if (prevLv == lv)
                 {
                     exp = exp_current;
                     maxExp = cfgStudentexp.culture_exp;

@@ -98,8 +98,8 @@ public class Win_StudyGarden : AWindow
         TimerManager.Inst.Loop(winName + "_think", 5, RandomThink, true);
 
 
-        // The fixed bubble starts once right away; after it closes, FixThink1 schedules the next
-        // one.
+        // The fixed bubble starts once right away; after it closes, OnFixThinkClosed schedules the
+        // next one.
         FixThink();
     }
 
@@ -155,7 +155,7 @@ public class Win_StudyGarden : AWindow
                 isShowFixThink = true;
                 isFound = true;
                 //教育经费
-                list_item[index].OpenThink(0, FixThink1);
+                list_item[index].OpenThink(0, OnFixThinkClosed);
             }
             // The counter grows by two per try, so the cap is reached after about 50 tries.
             error++;
@@ -171,7 +171,7 @@ public class Win_StudyGarden : AWindow
     /// <summary>
     /// 打开说话之后进行
     /// </summary>
-    void FixThink1()
+    void OnFixThinkClosed()
     {
         isShowFixThink = false;
         // The next fixed bubble is 300 seconds after the player closes the current one, not after

@@ -83,28 +83,28 @@ public class Win_StudyGarden_Item
         obj_shuihu.DORotate(Vector3.forward * 5f, 1, RotateMode.Fast).SetEase(Ease.InSine).SetLoops(-1, LoopType.Yoyo);
          
         //水面扩散动画与上下动画(重复闪动)
-        AnimShui1();
+        AnimShuiHide();
     }
 
     /// <summary>
     /// 闪动
     /// </summary>
-    void AnimShui1()
+    void AnimShuiHide()
     {
         // The water alternates hidden and shown every 0.5 seconds. Scaling to a scale it already
         // has only serves as a timer, and the two methods call each other without end.
         this.obj_shui.gameObject.SetActive(false);
-        obj_shui.DOScale(Vector3.one, 0.5f).onComplete = AnimShui2;
+        obj_shui.DOScale(Vector3.one, 0.5f).onComplete = AnimShuiShow;
     }
 
 
     /// <summary>
     /// 闪动
     /// </summary>
-    void AnimShui2()
+    void AnimShuiShow()
     {
         this.obj_shui.gameObject.SetActive(true);
-        obj_shui.DOScale(Vector3.one, 0.5f).onComplete = AnimShui1;
+        obj_shui.DOScale(Vector3.one, 0.5f).onComplete = AnimShuiHide;
     }
 
 
